@@ -1,0 +1,877 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Utilities.Diagnostic;
+using VectorDraw;
+using VectorDraw.Geometry;
+using VectorDraw.Professional.ActionUtilities;
+using VectorDraw.Professional.Actions;
+using VectorDraw.Professional.Components;
+using VectorDraw.Professional.Constants;
+using VectorDraw.Professional.vdCollections;
+using VectorDraw.Professional.vdFigures;
+using VectorDraw.Professional.vdObjects;
+using VectorDraw.Professional.vdPrimaries;
+using VectorDraw.Professional.vdSectionsEntities;
+using VectorDraw.Render;
+using VectorDraw.Serialize;
+using vdControls;
+using static Helper.epsilon;
+using static System.Math;
+
+namespace VDrawHelper
+{
+	public partial class VDraw
+	{
+		private void DrawDimension(List<FarPoint.Win.Spread.Cell> cells, VdConstDimType dimType)
+		{
+			try
+			{
+				// Each dimension row must have exactly 14 cells: 0 type, 1-6 coordinates, 7 text,
+				// 8 settings, 9-10 text position, 11 block row, and 12-13 text and figure colours.
+				if (cells.Count != 14)
+				{
+					return;
+				}
+				if (!verifyCells(cells, 7))
+				{
+					return;
+				}
+				if (cells[8].Value == null)
+				{
+					return;
+				}
+				vdDimstyle vdDimstyle = _vdDoc.ActiveDimStyle;
+				vdDimension vdDimension = new vdDimension();
+				vdDimension.SetUnRegisterDocument(_vdDoc);
+				vdDimension.setDocumentDefaults();
+				vdDimension.Style = vdDimstyle;
+				vdDimension.dimType = dimType;
+				if (vdDimension.ArrowBlock != null)
+				{
+					// One cloned arrow block is assigned to both ends, so changes to the
+					// dimension's arrows do not touch the block shared by the document style.
+					vdBlock arrowBlock = (vdBlock)vdDimension.ArrowBlock.Clone(_vdDoc);
+					vdDimension.ArrowBlock2 = arrowBlock;
+					vdDimension.ArrowBlock = arrowBlock;
+				}
+				string s = cells[1].Value.ToString().Trim();
+				string s2 = cells[2].Value.ToString().Trim();
+				string s3 = cells[3].Value.ToString().Trim();
+				string s4 = cells[4].Value.ToString().Trim();
+				string s5 = cells[5].Value.ToString().Trim();
+				string s6 = cells[6].Value.ToString().Trim();
+				double.TryParse(s, out var result);
+				double.TryParse(s2, out var result2);
+				double.TryParse(s3, out var result3);
+				double.TryParse(s4, out var result4);
+				gPoint defPoint = new gPoint(result, result2);
+				gPoint defPoint2 = new gPoint(result3, result4);
+				vdDimension.DefPoint1 = defPoint;
+				vdDimension.DefPoint2 = defPoint2;
+				double.TryParse(s5, out var result5);
+				double.TryParse(s6, out var result6);
+				gPoint linePosition = new gPoint(result5, result6);
+				vdDimension.LinePosition = linePosition;
+				string text = "";
+				if (cells[7].Value != null)
+				{
+					text = cells[7].Value.ToString().Trim();
+				}
+				if (text != "")
+				{
+					vdDimension.dimText = text;
+				}
+				string stTextPosX = "";
+				string stTextPosY = "";
+				if (cells[9].Value != null)
+				{
+					stTextPosX = cells[9].Value.ToString().Trim();
+				}
+				if (cells[10].Value != null)
+				{
+					stTextPosY = cells[10].Value.ToString().Trim();
+				}
+				// Column 8 must hold a value, as checked above, because the settings string drives
+				// rotation, precision and the other style fields.
+				string stDimSetting = cells[8].Value.ToString().Trim();
+				setDimSetting(stDimSetting, stTextPosX, stTextPosY, ref vdDimension);
+				Color c = cells[12].BackColor;
+				Color c2 = cells[13].BackColor;
+				updateTextColor(vdDimension, c);
+				assignColor(vdDimension, c2);
+				// Trailing zeros are removed from the measured value, so with precision 3 the
+				// value 2.500 shows as 2.5.
+				vdDimension.DimZin = LUnits.LZeroSuppression.SuppressTrailingZeros;
+				// The source row index is stored on the figure so it can later be found by its
+				// row, as the leader and block lookups do with "Object Row".
+				updateRowTag(vdDimension, cells[0].Row.Index);
+				vdDimension.Update();
+				string s7 = "";
+				if (cells[11].Value != null)
+				{
+					s7 = cells[11].Value.ToString().Trim();
+				}
+				if (int.TryParse(s7, out var result7))
+				{
+					// The block row is entered one-based; after the decrement it matches the
+					// zero-based row index stored in the "Object Row" tag.
+					result7--;
+					vdInsert vdInsert = getVdInsert(getEntities(), "Object Row", result7);
+					if (vdInsert != null)
+					{
+						// When the target insert exists, a copy goes into its block and the
+						// original is set to null, so it is not also added to model space below.
+						// If the row text is not an integer or no insert matches, the dimension is
+						// drawn in model space.
+						vdDimension vdDimension2 = vdDimension.Clone(_vdDoc) as vdDimension;
+						vdInsert.Block.Entities.Add(vdDimension2);
+						vdInsert.Update();
+						vdDimension = null;
+					}
+				}
+				if (vdDimension != null)
+				{
+					AddFigure(vdDimension);
+				}
+			}
+			catch (Exception ex)
+			{
+				// Any failure is logged and the row is skipped, so a single bad row does not stop
+				// the rest of the sheet from drawing.
+				new ErrorLogger(ex);
+			}
+		}
+
+		private void DrawDimensionAngle(List<FarPoint.Win.Spread.Cell> cells)
+		{
+			try
+			{
+				if (cells.Count != 16)
+				{
+					return;
+				}
+				if (!verifyCells(cells, 9))
+				{
+					return;
+				}
+				if (cells[10].Value == null)
+				{
+					return;
+				}
+				vdDimstyle vdDimstyle = _vdDoc.ActiveDimStyle;
+				vdDimension vdDimension = new vdDimension();
+				vdDimension.SetUnRegisterDocument(_vdDoc);
+				vdDimension.setDocumentDefaults();
+				vdDimension.Style = vdDimstyle;
+				vdDimension.dimType = VdConstDimType.dim_Angular3P;
+				if (vdDimension.ArrowBlock != null)
+				{
+					vdBlock arrowBlock = (vdBlock)vdDimension.ArrowBlock.Clone(_vdDoc);
+					vdDimension.ArrowBlock2 = arrowBlock;
+					vdDimension.ArrowBlock = arrowBlock;
+				}
+				string s = cells[1].Value.ToString().Trim();
+				string s2 = cells[2].Value.ToString().Trim();
+				string s3 = cells[3].Value.ToString().Trim();
+				string s4 = cells[4].Value.ToString().Trim();
+				string s5 = cells[5].Value.ToString().Trim();
+				string s6 = cells[6].Value.ToString().Trim();
+				string s7 = cells[7].Value.ToString().Trim();
+				string s8 = cells[8].Value.ToString().Trim();
+				double.TryParse(s, out var result);
+				double.TryParse(s2, out var result2);
+				double.TryParse(s3, out var result3);
+				double.TryParse(s4, out var result4);
+				double.TryParse(s5, out var result5);
+				double.TryParse(s6, out var result6);
+				gPoint defPoint = new gPoint(result, result2);
+				gPoint defPoint2 = new gPoint(result3, result4);
+				vdDimension.DefPoint1 = defPoint;
+				vdDimension.DefPoint2 = defPoint2;
+				// Both the second and third definition points get the same point, so the angle is
+				// measured from a single vertex taken from columns 3 and 4; column 5 and 6 give
+				// the fourth point.
+				vdDimension.DefPoint3 = defPoint2;
+				gPoint defPoint3 = new gPoint(result5, result6);
+				vdDimension.DefPoint4 = defPoint3;
+				double.TryParse(s7, out var result7);
+				double.TryParse(s8, out var result8);
+				gPoint linePosition = new gPoint(result7, result8);
+				vdDimension.LinePosition = linePosition;
+				string text = "";
+				if (cells[9].Value != null)
+				{
+					text = cells[9].Value.ToString().Trim();
+				}
+				if (text != "")
+				{
+					vdDimension.dimText = text;
+				}
+				string stTextPosX = "";
+				string stTextPosY = "";
+				if (cells[11].Value != null)
+				{
+					stTextPosX = cells[11].Value.ToString().Trim();
+				}
+				if (cells[12].Value != null)
+				{
+					stTextPosY = cells[12].Value.ToString().Trim();
+				}
+				string stDimSetting = cells[10].Value.ToString().Trim();
+				setDimSetting(stDimSetting, stTextPosX, stTextPosY, ref vdDimension);
+				Color c = cells[14].BackColor;
+				Color c2 = cells[15].BackColor;
+				updateTextColor(vdDimension, c);
+				assignColor(vdDimension, c2);
+				vdDimension.DimZin = LUnits.LZeroSuppression.SuppressTrailingZeros;
+				updateRowTag(vdDimension, cells[0].Row.Index);
+				vdDimension.Update();
+				string s9 = "";
+				if (cells[13].Value != null)
+				{
+					s9 = cells[13].Value.ToString().Trim();
+				}
+				if (int.TryParse(s9, out var result9))
+				{
+					// As with linear dimensions, the one-based row becomes the zero-based index
+					// held in the "Object Row" tag.
+					result9--;
+					vdInsert vdInsert = getVdInsert(getEntities(), "Object Row", result9);
+					if (vdInsert != null)
+					{
+						vdDimension vdDimension2 = vdDimension.Clone(_vdDoc) as vdDimension;
+						vdInsert.Block.Entities.Add(vdDimension2);
+						vdInsert.Update();
+						vdDimension = null;
+					}
+				}
+				if (vdDimension != null)
+				{
+					AddFigure(vdDimension);
+				}
+			}
+			catch (Exception ex)
+			{
+				new ErrorLogger(ex);
+			}
+		}
+
+		private void setDimSetting(string stDimSetting, string stTextPosX, string stTextPosY, ref vdDimension vdim)
+		{
+			// Settings are a comma list read by position: 0 rotation in degrees, 1 precision, 2-6
+			// sizes where "A" keeps the style value, 7-9 justification and movement codes, 10
+			// custom text position flag, 11 hidden flag, 12 hidden extension lines flag, 13
+			// suffix. Missing trailing entries leave those properties as they are.
+			List<string> list = stDimSetting.Split(',').ToList();
+			for (int i = 0; i < list.Count; i++)
+			{
+				string text = list[i];
+				// Entry 13, the suffix, keeps its spaces so a value such as " mm" stays separated
+				// from the number.
+				if (i != 13)
+				{
+					text = text.Trim();
+				}
+				switch (i)
+				{
+				case 0:
+					if (double.TryParse(text, out var result2))
+					{
+						vdim.Rotation = Globals.DegreesToRadians(result2);
+					}
+					break;
+				case 1:
+					if (short.TryParse(text, out var result3))
+					{
+						vdim.DecimalPrecision = result3;
+					}
+					break;
+				case 2:
+					if (text != "A" && double.TryParse(text, out var result7))
+					{
+						vdim.TextHeight = result7;
+					}
+					break;
+				case 3:
+					if (text != "A" && double.TryParse(text, out var result6))
+					{
+						vdim.ArrowSize = result6;
+					}
+					break;
+				case 4:
+					if (text != "A" && double.TryParse(text, out var result5))
+					{
+						vdim.TextDist = result5;
+					}
+					break;
+				case 5:
+					if (text != "A" && double.TryParse(text, out var result4))
+					{
+						vdim.ExtLineDist1 = result4;
+					}
+					break;
+				case 6:
+					if (text != "A" && double.TryParse(text, out var result8))
+					{
+						vdim.ExtLineDist2 = result8;
+					}
+					break;
+				case 7:
+					if (int.TryParse(text, out var result9))
+					{
+						switch (result9)
+						{
+						case 0:
+							vdim.TextVerJust = VdConstDimTextVerJust.vdDimTextVerCentered;
+							break;
+						case 1:
+							vdim.TextVerJust = VdConstDimTextVerJust.vdDimTextVerAbove;
+							break;
+						}
+					}
+					break;
+				case 8:
+					if (int.TryParse(text, out var result12))
+					{
+						switch (result12)
+						{
+						case 0:
+							vdim.TextHorRotation = VdConstDimTextHorRot.vdDimTextHorAligned;
+							break;
+						case 1:
+							vdim.TextHorRotation = VdConstDimTextHorRot.vdDimTextHorHorizontal;
+							break;
+						}
+					}
+					break;
+				case 9:
+					if (int.TryParse(text, out var result13))
+					{
+						switch (result13)
+						{
+						case 0:
+							vdim.TextMovement = VdConstDimTextMovement.vdDimLineAndText;
+							break;
+						case 1:
+							vdim.TextMovement = VdConstDimTextMovement.vdDimText;
+							break;
+						case 2:
+							vdim.TextMovement = VdConstDimTextMovement.vdDimLine;
+							break;
+						}
+					}
+					break;
+				case 10:
+					// The text position is used only when the flag is 1 and both coordinates
+					// parse; otherwise the library places the text.
+					if (int.TryParse(text, out var result) && result == 1 && stTextPosX != "" && stTextPosY != "" && double.TryParse(stTextPosX, out var result10) && double.TryParse(stTextPosY, out var result11))
+					{
+						gPoint textPosition = new gPoint(result10, result11);
+						vdim.TextPosition = textPosition;
+					}
+					break;
+				case 11:
+					if (int.TryParse(text, out var result14))
+					{
+						switch (result14)
+						{
+						case 1:
+							vdim.visibility = vdFigure.VisibilityEnum.Invisible;
+							break;
+						case 0:
+							vdim.visibility = vdFigure.VisibilityEnum.Visible;
+							break;
+						}
+					}
+					break;
+				case 12:
+					if (int.TryParse(text, out var result15))
+					{
+						switch (result15)
+						{
+						case 1:
+							vdim.ExtLineVisible = false;
+							break;
+						case 0:
+							vdim.ExtLineVisible = true;
+							break;
+						}
+					}
+					break;
+				case 13:
+					// The suffix is taken as written, even when empty, so an empty thirteenth
+					// entry clears any suffix.
+					vdim.PostString = text;
+					break;
+				}
+			}
+		}
+
+		private void DrawText(List<FarPoint.Win.Spread.Cell> cells)
+		{
+			try
+			{
+				if (cells.Count != 11)
+				{
+					return;
+				}
+				if (cells[0].Value == null)
+				{
+					return;
+				}
+				if (cells[1].Value == null)
+				{
+					return;
+				}
+				if (cells[10].Value == null)
+				{
+					return;
+				}
+				vdTextstyle activeTextStyle = _vdDoc.ActiveTextStyle;
+				vdText vdText = new vdText();
+				vdText.SetUnRegisterDocument(_vdDoc);
+				vdText.setDocumentDefaults();
+				vdText.Style = activeTextStyle;
+				string s = cells[0].Value.ToString().Trim();
+				string s2 = cells[1].Value.ToString().Trim();
+				double.TryParse(s, out var result);
+				double.TryParse(s2, out var result2);
+				vdText.InsertionPoint = new gPoint(result, result2);
+				// Height starts from the active text style, so a blank or unparsable column 2
+				// keeps the style height.
+				vdText.Height = activeTextStyle.Height;
+				if (cells[2].Value != null && double.TryParse(cells[2].Value.ToString().Trim(), out var result3))
+				{
+					vdText.Height = result3;
+				}
+				if (cells[3].Value != null && int.TryParse(cells[3].Value.ToString().Trim(), out var result4))
+				{
+					switch (result4)
+					{
+					case 0:
+						vdText.HorJustify = VdConstHorJust.vdTextLeft;
+						break;
+					case 1:
+						vdText.HorJustify = VdConstHorJust.vdTextCenter;
+						break;
+					case 2:
+						vdText.HorJustify = VdConstHorJust.vdTextRight;
+						break;
+					case 3:
+						vdText.HorJustify = VdConstHorJust.vdTextAlignMentCenter;
+						break;
+					case 4:
+						vdText.HorJustify = VdConstHorJust.vdTextFit;
+						break;
+					}
+				}
+				if (cells[4].Value != null && int.TryParse(cells[4].Value.ToString().Trim(), out var result5))
+				{
+					switch (result5)
+					{
+					case 0:
+						vdText.VerJustify = VdConstVerJust.vdTextBase;
+						break;
+					case 1:
+						vdText.VerJustify = VdConstVerJust.vdTextVerCenter;
+						break;
+					case 2:
+						vdText.VerJustify = VdConstVerJust.vdTextTop;
+						break;
+					case 3:
+						vdText.VerJustify = VdConstVerJust.vdTextVerMedium;
+						break;
+					}
+				}
+				if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString().Trim(), out var result6))
+				{
+					vdText.Rotation = Globals.DegreesToRadians(result6);
+				}
+				if (cells[6].Value != null && double.TryParse(cells[6].Value.ToString().Trim(), out var result7))
+				{
+					vdText.WidthFactor = result7;
+				}
+				if (cells[7].Value != null && int.TryParse(cells[7].Value.ToString().Trim(), out var result8))
+				{
+					switch (result8)
+					{
+					case 0:
+						vdText.Bold = false;
+						break;
+					case 1:
+						vdText.Bold = true;
+						break;
+					}
+				}
+				if (cells[8].Value != null && int.TryParse(cells[8].Value.ToString().Trim(), out var result9))
+				{
+					switch (result9)
+					{
+					case 0:
+						vdText.TextLine = grTextStyleExtra.TextLineFlags.None;
+						break;
+					case 1:
+						vdText.TextLine = grTextStyleExtra.TextLineFlags.Underline;
+						break;
+					}
+				}
+				Color c = cells[9].BackColor;
+				assignColor(vdText, c);
+				string text = "";
+				if (cells[10].Value != null)
+				{
+					text = cells[10].Value.ToString().Trim();
+				}
+				vdText.TextString = text;
+				updateRowTag(vdText, cells[0].Row.Index);
+				vdText.Update();
+				AddFigure(vdText);
+			}
+			catch (Exception ex)
+			{
+				new ErrorLogger(ex);
+			}
+		}
+
+		private void DrawMText(List<FarPoint.Win.Spread.Cell> cells)
+		{
+			try
+			{
+				if (cells.Count != 11)
+				{
+					return;
+				}
+				if (cells[0].Value == null)
+				{
+					return;
+				}
+				if (cells[1].Value == null)
+				{
+					return;
+				}
+				if (cells[6].Value == null)
+				{
+					return;
+				}
+				if (cells[10].Value == null)
+				{
+					return;
+				}
+				vdTextstyle activeTextStyle = _vdDoc.ActiveTextStyle;
+				vdMText vdMText = new vdMText();
+				vdMText.SetUnRegisterDocument(_vdDoc);
+				vdMText.setDocumentDefaults();
+				vdMText.Style = activeTextStyle;
+				string s = cells[0].Value.ToString().Trim();
+				string s2 = cells[1].Value.ToString().Trim();
+				double.TryParse(s, out var result);
+				double.TryParse(s2, out var result2);
+				vdMText.InsertionPoint = new gPoint(result, result2);
+				vdMText.Height = activeTextStyle.Height;
+				if (cells[2].Value != null && double.TryParse(cells[2].Value.ToString().Trim(), out var result3))
+				{
+					vdMText.Height = result3;
+				}
+				if (cells[3].Value != null && int.TryParse(cells[3].Value.ToString().Trim(), out var result4))
+				{
+					switch (result4)
+					{
+					case 0:
+						vdMText.HorJustify = VdConstHorJust.vdTextLeft;
+						break;
+					case 1:
+						vdMText.HorJustify = VdConstHorJust.vdTextCenter;
+						break;
+					case 2:
+						vdMText.HorJustify = VdConstHorJust.vdTextRight;
+						break;
+					case 3:
+						vdMText.HorJustify = VdConstHorJust.vdTextAlignMentCenter;
+						break;
+					case 4:
+						vdMText.HorJustify = VdConstHorJust.vdTextFit;
+						break;
+					}
+				}
+				if (cells[4].Value != null && int.TryParse(cells[4].Value.ToString().Trim(), out var result5))
+				{
+					switch (result5)
+					{
+					case 0:
+						vdMText.VerJustify = VdConstVerJust.vdTextBase;
+						break;
+					case 1:
+						vdMText.VerJustify = VdConstVerJust.vdTextVerCenter;
+						break;
+					case 2:
+						vdMText.VerJustify = VdConstVerJust.vdTextTop;
+						break;
+					case 3:
+						vdMText.VerJustify = VdConstVerJust.vdTextVerMedium;
+						break;
+					}
+				}
+				if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString().Trim(), out var result6))
+				{
+					vdMText.Rotation = Globals.DegreesToRadians(result6);
+				}
+				// Column 6 was checked for null above, so the box width cell can be parsed
+				// directly.
+				if (double.TryParse(cells[6].Value.ToString().Trim(), out var result7))
+				{
+					vdMText.BoxWidth = result7;
+				}
+				if (cells[7].Value != null && double.TryParse(cells[7].Value.ToString().Trim(), out var result8))
+				{
+					// The line spacing factor is capped at 4, so a value of 6 is stored as 4.
+					vdMText.LineSpacingFactor = Min(result8, 4.0);
+				}
+				if (cells[8].Value != null && int.TryParse(cells[8].Value.ToString().Trim(), out var result9))
+				{
+					switch (result9)
+					{
+					case 0:
+						vdMText.LineSpaceStyle = vdMText.LineSpaceFlag.Exact;
+						break;
+					case 1:
+						vdMText.LineSpaceStyle = vdMText.LineSpaceFlag.AtLeast;
+						break;
+					}
+				}
+				Color c = cells[9].BackColor;
+				assignColor(vdMText, c);
+				string text = "";
+				if (cells[10].Value != null)
+				{
+					text = cells[10].Value.ToString().Trim();
+				}
+				vdMText.TextString = text;
+				updateRowTag(vdMText, cells[0].Row.Index);
+				vdMText.Update();
+				AddFigure(vdMText);
+			}
+			catch (Exception ex)
+			{
+				new ErrorLogger(ex);
+			}
+		}
+
+		private void DrawLeader(FarPoint.Win.Spread.SheetView svDrawing, List<FarPoint.Win.Spread.Cell> cells)
+		{
+			try
+			{
+				if (cells.Count != 11)
+				{
+					return;
+				}
+				if (cells[0].Value == null)
+				{
+					return;
+				}
+				if (cells[6].Value == null)
+				{
+					return;
+				}
+				if (cells[9].Value == null)
+				{
+					return;
+				}
+				List<string> list = cells[1].Value.ToString().Split(',').ToList();
+				List<gPoint> list2 = new List<gPoint>();
+				int i;
+				// Coordinates come in x,y pairs, so the index steps by two; a trailing odd value
+				// is ignored, and a pair is skipped only when one of its two values fails to
+				// parse. For example "0,0,10,5,7" gives the points (0,0) and (10,5).
+				for (i = 0; i < list.Count - 1; i++, i++)
+				{
+					if (double.TryParse(list[i], out var result) && double.TryParse(list[i + 1], out var result2))
+					{
+						gPoint item = new gPoint(result, result2);
+						list2.Add(item);
+					}
+				}
+				vdLeader vdLeader = new vdLeader();
+				vdLeader.SetUnRegisterDocument(_vdDoc);
+				vdLeader.setDocumentDefaults();
+				foreach (gPoint item in list2)
+				{
+					vdLeader.VertexList.Add(item);
+				}
+				// Only columns 2, 3, 4 and 10 feed the shared figure properties; the remaining
+				// columns are leader-specific and are read below.
+				List<FarPoint.Win.Spread.Cell> cells2 = new List<FarPoint.Win.Spread.Cell>
+				{
+					cells[2],
+					cells[3],
+					cells[4],
+					cells[10]
+				};
+				update_vdFigure(vdLeader, cells2);
+				if (vdLeader.ArrowBlock != null)
+				{
+					vdBlock arrowBlock = (vdBlock)vdLeader.ArrowBlock.Clone(_vdDoc);
+					vdLeader.ArrowBlock = arrowBlock;
+				}
+				if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString().Trim(), out var result3))
+				{
+					vdLeader.ArrowSize = result3;
+				}
+				if (cells[6].Value != null && int.TryParse(cells[6].Value.ToString().Trim(), out var result4))
+				{
+					switch (result4)
+					{
+					case 0:
+						vdLeader.LeaderType = vdLeader.DimLeaderType.Straight;
+						break;
+					case 1:
+						vdLeader.LeaderType = vdLeader.DimLeaderType.Spline;
+						break;
+					case 2:
+						vdLeader.LeaderType = vdLeader.DimLeaderType.NoLanding;
+						break;
+					case 3:
+						vdLeader.LeaderType = vdLeader.DimLeaderType.Hook;
+						break;
+					}
+				}
+				if (cells[7].Value != null && int.TryParse(cells[7].Value.ToString().Trim(), out result4))
+				{
+					switch (result4)
+					{
+					case 0:
+						vdLeader.TextIsAbove = VdConstDimTextVerJust.vdDimTextVerCentered;
+						break;
+					case 1:
+						vdLeader.TextIsAbove = VdConstDimTextVerJust.vdDimTextVerAbove;
+						break;
+					}
+				}
+				if (cells[8].Value != null && double.TryParse(cells[8].Value.ToString().Trim(), out var result5))
+				{
+					// The offset is stored as an absolute value, so -2 and 2 give the same gap.
+					vdLeader.TextOffset = Abs(result5);
+				}
+				FarPoint.Win.Spread.Cell cell = cells[0];
+				string s = cells[9].Value.ToString().Trim();
+				vdMText vdMText = null;
+				if (int.TryParse(s, out var result6))
+				{
+					// Column 9 holds a one-based spreadsheet row number and the sheet index is
+					// zero-based, so row 5 becomes index 4.
+					result6--;
+					// The type name is read from the same column as this row's first cell, so the
+					// reference must point at a row whose type there is "MTEXT".
+					if (svDrawing.Cells[result6, cell.Column.Index].Value.ToString().Trim() == "MTEXT")
+					{
+						vdEntities vdFigures = getEntities();
+						vdMText = getVdMText(vdFigures, "Object Row", result6);
+						if (vdMText == null)
+						{
+							// The referenced text row has not been drawn yet, so it is drawn now
+							// from the eleven cells right of the type column; the lookup below
+							// then finds the new figure.
+							List<FarPoint.Win.Spread.Cell> cells3 = FarPointHelper.SheetViewHelper.returnCells(svDrawing, result6, cell.Column.Index + 1, 11);
+							DrawMText(cells3);
+						}
+						vdMText = getVdMText(vdFigures, "Object Row", result6);
+					}
+				}
+				// vdMText is null here when column 9 is not a whole number, when the referenced
+				// row is not "MTEXT", or when no text can be found even after drawing it; the
+				// clone call then throws and the leader is dropped, with the exception going to
+				// the logger.
+				vdMText vdMText2 = vdMText.Clone(_vdDoc) as vdMText;
+				// The leader gets a copy of the text, so the standalone text drawn for that row is
+				// taken out of the entities to avoid showing it twice.
+				getEntities().RemoveItem(vdMText);
+				vdLeader.LeaderMText = vdMText2;
+				updateRowTag(vdLeader, cells[0].Row.Index);
+				vdLeader.Update();
+				vdLeader.Invalidate();
+				AddFigure(vdLeader);
+				// The cloned text is added as its own figure alongside the leader, which keeps it
+				// in the drawing after the original was removed.
+				AddFigure(vdMText2);
+			}
+			catch (Exception ex)
+			{
+				new ErrorLogger(ex);
+			}
+		}
+
+		private void DrawDimOrdinateEx(List<FarPoint.Win.Spread.Cell> cells)
+		{
+			try
+			{
+				if (cells.Count != 15)
+				{
+					return;
+				}
+				if (!verifyCells(cells, 8))
+				{
+					return;
+				}
+				// The first eight cells after the type must all parse as numbers: the from, to,
+				// starting and insertion points as x,y pairs.
+				if (!verifyDoubleCells(cells, 8, out var returnList))
+				{
+					return;
+				}
+				double fromX = returnList[0];
+				double fromY = returnList[1];
+				double toX = returnList[2];
+				double toY = returnList[3];
+				double startingX = returnList[4];
+				double startingY = returnList[5];
+				double insertionX = returnList[6];
+				double insertionY = returnList[7];
+				List<string> list = returnStringList(cells, -1);
+				double num3 = 0.0;
+				if (list[8] != null && double.TryParse(list[8], out var result))
+				{
+					num3 = result;
+				}
+				double num4 = 0.0;
+				if (list[9] != null && double.TryParse(list[9], out var result2))
+				{
+					num4 = result2;
+				}
+				int num5 = 0;
+				if (list[10] != null && int.TryParse(list[10], out var result3))
+				{
+					num5 = result3;
+				}
+				// The number format has as many optional decimals as column 10 asks for. For
+				// example 2 gives "{0:0.##}", so 3.5 prints as "3.5" and 3 as "3"; zero or a
+				// negative value gives "{0:0}".
+				string text = "{0:0";
+				if (num5 > 0)
+				{
+					text += ".";
+					for (int i = 0; i < num5; i++)
+					{
+						text += "#";
+					}
+				}
+				text += "}";
+				// Equal x values for the from and to points mark the dimension as measuring along
+				// the vertical direction, and this flag is passed on.
+				bool arg = AreEqual(fromX, toX);
+				string text2 = list[11];
+				string text3 = list[12];
+				Color c = cells[14].BackColor;
+				// The colours are read in reverse order compared with the dimension rows: column
+				// 14 is passed first and column 13 second.
+				Color c2 = cells[13].BackColor;
+				DrawDimOrdinateEx(arg, fromX, fromY, toX, toY, num3, text, insertionX, insertionY, text2, text3, num4, c, c2, cells[0].Row.Index, startingX, startingY);
+			}
+			catch (Exception ex)
+			{
+				new ErrorLogger(ex);
+			}
+		}
+	}
+}
