@@ -6,14 +6,11 @@ using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
-using SkyscraperEngine.Draw.Transactions;
-using SkyscraperEngine.Draw;
 using Helper;
 using System.Linq;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using Utilities.Diagnostic;
-using VectorDraw.Professional.ComponentOthers;
 using FarPointHelper;
 using DataShared;
 using VDrawHelper;
@@ -90,17 +87,6 @@ namespace VDrawHelper {
             vdXprop.PropValue = vdXprop.PropValue + "B";
             // When the leader runs toward smaller Y, the text is right-justified and the offset is
             // negated so the label stays clear of the line on that side.
-            textOffset = textOffset * -1;
-          }
-          else {
-            vdText.HorJustify = VdConstHorJust.vdTextHorLeft;
-            vdXprop.PropValue = vdXprop.PropValue + "T";
-          }
-        }
-        if (isVertical) {
-          if (Y1 > Y2) {
-            vdText.HorJustify = VdConstHorJust.vdTextHorRight;
-            vdXprop.PropValue = vdXprop.PropValue + "B";
             textOffset = textOffset * -1;
           }
           else {

@@ -7,8 +7,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.Ctrl;
-using VectorDraw.Professional.PropertyGrid;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;

@@ -790,7 +790,7 @@ namespace VDrawHelper
 
                 // Checked layer rows lie strictly between the start and end layer tags. The
                 // command for each is two columns right of the start tag.
-                List<int> idxList = SheetViewHelper.GetCheckBoxValues(svDrawSetting, pt1.Y + 1, pt2.Y - 1);
+                List<int> idxList = SheetViewHelper.GetCheckBoxValues(svDrawSetting, pt1.X + 1, pt2.X - 1);
 
                 for (int i = 0; i < idxList.Count; i++)
                 {

@@ -8,7 +8,6 @@ using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
-using VectorDraw.Serialize;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
 using vdControls;

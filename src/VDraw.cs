@@ -8,7 +8,6 @@ namespace VDrawHelper
     using VectorDraw.Professional.vdFigures;
     using VectorDraw.Professional.vdObjects;
     using VectorDraw.Professional.vdPrimaries;
-    using VectorDraw.Serialize;
     using Utilities.Diagnostic;
 
     public partial class VDraw

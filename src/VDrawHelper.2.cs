@@ -6,19 +6,16 @@ namespace VDrawHelper
     using VectorDraw.Professional.Components;
     using VectorDraw.Professional.Constants;
     using VectorDraw.Professional.Control;
-    using VectorDraw.Professional.ErrorContext;
     using VectorDraw.Professional.vdCollections;
     using VectorDraw.Professional.vdFigures;
     using VectorDraw.Professional.vdObjects;
     using VectorDraw.Professional.vdPrimaries;
-    using VectorDraw.Professional.vdUCSs;
     using VectorDraw.Geometry;
 
     using System.Collections.Generic;
     using System.Linq;
     using System;
 
-    using DataShared.Data;
 
     using FarPoint.Win.Spread;
     using FarPoint.Win.Spread.CellType;
@@ -27,12 +24,10 @@ namespace VDrawHelper
     using Utilities;
     using Utilities.Diagnostic;
 
-    using Window = VectorDraw.Professional.vdFigures.Window;
     using FarPointHelper;
     using Helper;
     using System.Windows.Forms;
     using VectorDraw.Render;
-    using DataShared.Models.UCModel;
 
     #endregion
 

@@ -6,17 +6,13 @@ using System.Windows.Forms;
 using Utilities.Diagnostic;
 using VectorDraw;
 using VectorDraw.Geometry;
-using VectorDraw.Professional.ActionUtilities;
-using VectorDraw.Professional.Actions;
 using VectorDraw.Professional.Components;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
-using VectorDraw.Professional.vdSectionsEntities;
 using VectorDraw.Render;
-using VectorDraw.Serialize;
 using vdControls;
 using static Helper.epsilon;
 using static System.Math;
@@ -859,7 +855,7 @@ namespace VDrawHelper
 				text += "}";
 				// Equal x values for the from and to points mark the dimension as measuring along
 				// the vertical direction, and this flag is passed on.
-				bool arg = AreEqual(fromX, toX);
+				bool arg = epsilon.AreEqual(fromX, toX);
 				string text2 = list[11];
 				string text3 = list[12];
 				Color c = cells[14].BackColor;

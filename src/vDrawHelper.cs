@@ -18,7 +18,7 @@ namespace VDrawHelper
         private string _vdmlFolderEx = "assets/VDML";
         private string _imageFolderEx = "assets/Image";
         #region Constructor
-        public VDraw(DataShared.VDComp vdComp)
+        public VDraw(VDComp vdComp)
         {
             _vdDoc = vdComp.vdDoc;
             _vdLayout = _vdDoc.ActiveLayOut;
