@@ -61,8 +61,8 @@ namespace Example
                 "CIRCLE\t50\t30\t20\t0.3\t1\t\t1",
                 "SET_ACTIVE_LAYER\tCENTER",
                 "LINE\t50\t5\t50\t55\t0.1\t4\t\t1\t0",
-                "TEXT\t0\t70\t5\t0\t0\t0\t0\t0\t0\t0\tVDraw example",
-                "DIM\t0\t0\t100\t0\t0\t-15\t\tA\t\t\t\t\t",
+                "TEXT\t0\t70\t5\t0\t0\t0\t1\t0\t0\t\tVDraw example",
+                "DIM\t0\t0\t100\t0\t50\t-15\t\t0",
                 "BLOCK_OBJ\t4\t5\tSAMPLE_BLOCK\t0.5\t0.5\t120\t0",
             };
             return Parse(rows);

@@ -44,7 +44,7 @@ namespace VDrawHelper
             // Cached once; exports, printing and tagging all act on this document, not on any
             // later active one.
             _vdDoc = _vdComp.vdDoc;
-            this.tableLayoutPanel1.Controls.Add(this._vdComp, 1, 0);
+            this.tableLayoutPanel1.Controls.Add(this._vdComp, 0, 1);
             // Tag tools stay hidden until something outside this control makes them visible.
             btnTagTable.Visible = btnAddTag.Visible = toolStripSeparator2.Visible = false;
             toolStripEx1.ShowItemToolTips = true;
@@ -74,6 +74,29 @@ namespace VDrawHelper
         public void SetSheetView(SheetView svDrawing)
         {
             this._svDrawing = svDrawing;
+        }
+        public void SetLanguage(DataShared.LanguageEnum language)
+        {
+            this._selectedLanguage = language;
+        }
+        /// <summary>
+        /// The database archive the tag tools save the drawing into (entry zipFileEntry, pass code
+        /// dbZipCode). The tag tools are shown while a database path is set.
+        /// </summary>
+        public void SetDatabase(string dbFilePath, string dbZipCode, string zipFileEntry)
+        {
+            this._dbFilePath = dbFilePath;
+            this._dbZipCode = dbZipCode;
+            this._zipFileEntry = zipFileEntry;
+            btnTagTable.Visible = btnAddTag.Visible = toolStripSeparator2.Visible = !string.IsNullOrEmpty(dbFilePath);
+        }
+        /// <summary>
+        /// Layers to keep per export format, keyed "vdml", "dwg", "dxf", "pdf", "vds"; a missing
+        /// key or a null dictionary keeps all layers.
+        /// </summary>
+        public void SetExportDrawingLayers(Dictionary<string, List<string>> exportDrawingLayers)
+        {
+            this._exportDrawingLayers = exportDrawingLayers;
         }
         /// <summary>
         /// Each call recomputes all visibility from scratch; a null scheme hides the four

@@ -855,7 +855,7 @@ namespace VDrawHelper
 				text += "}";
 				// Equal x values for the from and to points mark the dimension as measuring along
 				// the vertical direction, and this flag is passed on.
-				bool arg = epsilon.AreEqual(fromX, toX);
+				bool arg = Helper.epsilon.AreEqual(fromX, toX);
 				string text2 = list[11];
 				string text3 = list[12];
 				Color c = cells[14].BackColor;
