@@ -176,7 +176,8 @@ namespace VDrawHelper
 
             // Deletes recursively, so anything the save left in the folder is lost; if the save
             // throws, the folder is left behind.
-            System.IO.Directory.Delete(tempFolder, true);
+            if (System.IO.Directory.Exists(tempFolder))
+                System.IO.Directory.Delete(tempFolder, true);
         }
 
         private void dWGToolStripMenuItem_Click(object sender, EventArgs e)
@@ -189,9 +190,7 @@ namespace VDrawHelper
                     layers = _exportDrawingLayers["dwg"];
                 }
             }
-            // Layers are looked up but not passed on, so DWG export receives null for its layer
-            // list.
-            VDraw.SaveDWGDialog(_vdDoc, DefaultFileName, _explode, null, null);
+            VDraw.SaveDWGDialog(_vdDoc, DefaultFileName, _explode, layers, null);
         }
 
         private void dXFToolStripMenuItem_Click(object sender, EventArgs e)

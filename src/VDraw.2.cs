@@ -556,6 +556,7 @@ namespace VDrawHelper
                             // A block already in the document is the fallback. A block file found
                             // on disk or in the archive replaces it.
                             vdBlock vdBlockField = _vdDoc.Blocks.FindName(stHatchBlockField);
+                            vdBlock orgBlock = _currentBlock;
                             if (_stZipFilePath == null)
                             {
                                 // With no archive path set, the block is loaded from
@@ -588,6 +589,7 @@ namespace VDrawHelper
 
                             // EndBlock runs whether or not a block was loaded.
                             EndBlock();
+                            _currentBlock = orgBlock;
                             if (vdBlockField == null)
                             {
                                 return;
