@@ -151,14 +151,9 @@ namespace VectorDraw.Render
                         DrawFigure(l.LeaderMText, blockColor);
                     }
                 }
-                else if (f is vdText)
+                else if (f is vdTextFigure)
                 {
-                    vdText t = (vdText)f;
-                    Text(color, t.TextString, t.InsertionPoint, t.Height, t.Rotation, t.HorJustify, t.VerJustify);
-                }
-                else if (f is vdMText)
-                {
-                    vdMText t = (vdMText)f;
+                    vdTextFigure t = (vdTextFigure)f;
                     Text(color, string.Join("\n", Geo.Lines(t.TextString)), t.InsertionPoint, t.Height, t.Rotation, t.HorJustify, t.VerJustify);
                 }
                 else if (f is vdDimension)

@@ -515,19 +515,17 @@ namespace VectorDraw.Professional.vdFigures
         }
     }
 
-    public class vdText : vdFigure
+    /// <summary>What single-line and multi-line text share (an invented base of the stand-in).</summary>
+    public abstract class vdTextFigure : vdFigure
     {
         private gPoint _insertionPoint = new gPoint();
 
         public string TextString { get; set; } = "";
         public double Height { get; set; } = 1.0;
-        public double WidthFactor { get; set; } = 1.0;
         public double Rotation { get; set; }
-        public bool Bold { get; set; }
         public VdConstHorJust HorJustify { get; set; }
         public VdConstVerJust VerJustify { get; set; }
         public vdTextstyle Style { get; set; }
-        public grTextStyleExtra.TextLineFlags TextLine { get; set; }
 
         public gPoint InsertionPoint
         {
@@ -548,11 +546,10 @@ namespace VectorDraw.Professional.vdFigures
             }
         }
 
-        internal override void AddExtents(Box box)
+        /// <summary>Adds the text's rectangle of the given width and height to the box.</summary>
+        protected void AddTextExtents(Box box, double width, double height)
         {
-            int chars = TextString == null ? 0 : TextString.Length;
-            double width = chars * Height * WidthFactor * Geo.CharWidth;
-            Geo.AddTextRect(box, _insertionPoint, Rotation, width, Height, HorJustify, VerJustify);
+            Geo.AddTextRect(box, _insertionPoint, Rotation, width, height, HorJustify, VerJustify);
         }
 
         public override void Transformby(Matrix m)
@@ -571,7 +568,20 @@ namespace VectorDraw.Professional.vdFigures
         }
     }
 
-    public class vdMText : vdFigure
+    public class vdText : vdTextFigure
+    {
+        public double WidthFactor { get; set; } = 1.0;
+        public bool Bold { get; set; }
+        public grTextStyleExtra.TextLineFlags TextLine { get; set; }
+
+        internal override void AddExtents(Box box)
+        {
+            int chars = TextString == null ? 0 : TextString.Length;
+            AddTextExtents(box, chars * Height * WidthFactor * Geo.CharWidth, Height);
+        }
+    }
+
+    public class vdMText : vdTextFigure
     {
         public enum LineSpaceFlag
         {
@@ -579,36 +589,9 @@ namespace VectorDraw.Professional.vdFigures
             Exact = 2,
         }
 
-        private gPoint _insertionPoint = new gPoint();
-
-        public string TextString { get; set; } = "";
-        public double Height { get; set; } = 1.0;
-        public double Rotation { get; set; }
         public double BoxWidth { get; set; }
         public double LineSpacingFactor { get; set; } = 1.0;
         public LineSpaceFlag LineSpaceStyle { get; set; } = LineSpaceFlag.AtLeast;
-        public VdConstHorJust HorJustify { get; set; }
-        public VdConstVerJust VerJustify { get; set; }
-        public vdTextstyle Style { get; set; }
-
-        public gPoint InsertionPoint
-        {
-            get { return _insertionPoint; }
-            set { _insertionPoint = new gPoint(value); }
-        }
-
-        public override void setDocumentDefaults()
-        {
-            base.setDocumentDefaults();
-            if (Document != null && Document.ActiveTextStyle != null)
-            {
-                Style = Document.ActiveTextStyle;
-                if (Style.Height > 0)
-                {
-                    Height = Style.Height;
-                }
-            }
-        }
 
         internal override void AddExtents(Box box)
         {
@@ -620,23 +603,7 @@ namespace VectorDraw.Professional.vdFigures
             }
             double widthFactor = Style != null && Style.WidthFactor > 0 ? Style.WidthFactor : 1.0;
             double width = chars * Height * widthFactor * Geo.CharWidth;
-            double height = Height + (lines.Length - 1) * Height * 1.667 * LineSpacingFactor;
-            Geo.AddTextRect(box, _insertionPoint, Rotation, width, height, HorJustify, VerJustify);
-        }
-
-        public override void Transformby(Matrix m)
-        {
-            _insertionPoint = m.Transform(_insertionPoint);
-            Height *= m.ScaleFactor;
-            VdConstHorJust hor = HorJustify;
-            Rotation = Geo.TextRotation(m, Rotation, ref hor);
-            HorJustify = hor;
-        }
-
-        protected override void CopyInternals(vdDocument doc)
-        {
-            base.CopyInternals(doc);
-            _insertionPoint = new gPoint(_insertionPoint);
+            AddTextExtents(box, width, Height + (lines.Length - 1) * Height * 1.667 * LineSpacingFactor);
         }
     }
 
