@@ -166,7 +166,7 @@ namespace VDrawHelper.Tests
 
             // OBLONG: one outline plus two cross lines reaching 3.5 past it, all on row 5; the
             // style cell borrowed for the cross lines gets its value back.
-            Assert.Single(host.Entities.OfType<vdPolyline>().Where(f => RowOf(f) == 5));
+            Assert.Single(host.Entities.OfType<vdPolyline>(), f => RowOf(f) == 5);
             List<vdLine> cross = host.Entities.OfType<vdLine>().Where(f => RowOf(f) == 5).ToList();
             Assert.Equal(2, cross.Count);
             At(91.5, 50, cross[0].StartPoint);
