@@ -126,9 +126,8 @@ namespace VDrawHelper
 
             // The export button, explode toggle and their separator are hidden together when no
             // format is allowed.
-            this.btnExport.Visible = vml | dwg | dxf | pdf | img | vds;
-            this.btnExplode.Visible = this.btnExport.Visible;
-            this.toolStripSeparator1.Visible = this.btnExport.Visible;
+            this.btnExport.Visible = this.btnExplode.Visible = this.toolStripSeparator1.Visible
+                = vml | dwg | dxf | pdf | img | vds;
         }
 
         #region tool event

@@ -16,7 +16,6 @@ namespace VDrawHelper
     using System.Linq;
     using System;
 
-
     using FarPoint.Win.Spread;
     using FarPoint.Win.Spread.CellType;
     using Syncfusion.Windows.Forms.Tools;
@@ -701,9 +700,9 @@ namespace VDrawHelper
                         drawOutlineSpecTable(sv, ptInsert0, columnWidthList, rowHeight, 3, 1
                                , sv.RowCount - 2, sv.ColumnCount - 2);
 
-                        // This variant steps only 1.5 row heights per body row and adds no gap
-                        // between sheets. RowCount 10 moves 2.5 * 1.5 * 6 = 22.5.
-                        dTop -= rowHeight * 1.5 * (sv.RowCount - 4);
+                        // Steps 2.5 row heights per body row, as the rows are drawn, and adds no
+                        // gap between sheets. RowCount 10 moves 2.5 * 2.5 * 6 = 37.5.
+                        dTop -= rowHeight * 2.5 * (sv.RowCount - 4);
                     }
 
                     vdBlk.Entities.RemoveItem(vdFigure);

@@ -47,9 +47,8 @@ namespace VDrawHelper
                         {
                             vdPolyline pl = fig as vdPolyline;
                             Vertexes verts = pl.VertexList;
-                            // The box is taken once, before any edge moves. Every corner lookup
-                            // below therefore uses the original corners, not the ones left by an
-                            // earlier column.
+                            // The box is taken again before each edge is looked up, so each edge
+                            // starts from the corners that the earlier columns left.
                             Box boundBox = verts.GetBox();
 
                             if (cells[2].Value != null)
@@ -72,6 +71,7 @@ namespace VDrawHelper
                             }
                             if (cells[3].Value != null)
                             {
+                                boundBox = verts.GetBox();
                                 // A positive value moves the top edge up and a negative value
                                 // moves it down. For example, 5 lifts both top corners by 5 units.
                                 double height; double.TryParse(cells[3].Value.ToString().Trim(), out height);
@@ -85,6 +85,7 @@ namespace VDrawHelper
                             }
                             if (cells[4].Value != null)
                             {
+                                boundBox = verts.GetBox();
                                 // Offsets the right edge horizontally in the same way the width
                                 // column offsets the left edge.
                                 double thickness; double.TryParse(cells[4].Value.ToString().Trim(), out thickness);
@@ -99,6 +100,7 @@ namespace VDrawHelper
 
                             if (cells[5].Value != null)
                             {
+                                boundBox = verts.GetBox();
                                 // Offsets the bottom edge vertically.
                                 double thickness; double.TryParse(cells[5].Value.ToString().Trim(), out thickness);
                                 gPoint pt2 = new gPoint(boundBox.Left, boundBox.Bottom);
@@ -121,8 +123,9 @@ namespace VDrawHelper
             }
         }
         /// <summary>
-        /// Same column layout as the polyline edit, but it applies to a hatch. Only straight
-        /// boundary lines that lie entirely on one side of the hatch's bounding box are shifted.
+        /// Same column layout as the polyline edit, but it applies to a hatch. Each end of a
+        /// straight boundary line that lies on the moved side of the hatch's bounding box is
+        /// shifted, so the side moves and the lines meeting it follow.
         /// </summary>
         private void Edit_Block_Tag_Hatch(List<Cell> cells)
         {
@@ -158,18 +161,14 @@ namespace VDrawHelper
                                         if (cur is vdLine)
                                         {
                                             vdLine ln = cur as vdLine;
-                                            // A line counts as part of the left side only when
-                                            // both ends sit on Left within the epsilon tolerance.
-                                            // Slanted or partial lines are skipped, and so are
-                                            // arcs and other non-line curves.
-                                            if (epsilon.AreEqual(ln.StartPoint.x, boundBox.Left) && epsilon.AreEqual(ln.EndPoint.x, boundBox.Left))//left
-                                            {
-                                                // Both ends move by the same amount, so the line
-                                                // stays vertical. For example, with diff = -2 a left
-                                                // side at x = 10 moves to x = 8.
+                                            // An end sits on the left side when it is on Left
+                                            // within the epsilon tolerance. Arcs and other
+                                            // non-line curves are skipped. For example, with
+                                            // diff = -2 a left side at x = 10 moves to x = 8.
+                                            if (epsilon.AreEqual(ln.StartPoint.x, boundBox.Left))//left
                                                 ln.StartPoint.x += diff;
+                                            if (epsilon.AreEqual(ln.EndPoint.x, boundBox.Left))
                                                 ln.EndPoint.x += diff;
-                                            }
                                         }
                                     }
                                 }
@@ -184,13 +183,11 @@ namespace VDrawHelper
                                         if (cur is vdLine)
                                         {
                                             vdLine ln = cur as vdLine;
-                                            // Horizontal lines on the top side move vertically by
-                                            // diff.
-                                            if (epsilon.AreEqual(ln.StartPoint.y, boundBox.Top) && epsilon.AreEqual(ln.EndPoint.y, boundBox.Top))
-                                            {
+                                            // Line ends on the top side move by diff.
+                                            if (epsilon.AreEqual(ln.StartPoint.y, boundBox.Top))
                                                 ln.StartPoint.y += diff;
+                                            if (epsilon.AreEqual(ln.EndPoint.y, boundBox.Top))
                                                 ln.EndPoint.y += diff;
-                                            }
                                         }
                                     }
                                 }
@@ -205,13 +202,11 @@ namespace VDrawHelper
                                         if (cur is vdLine)
                                         {
                                             vdLine ln = cur as vdLine;
-                                            // Vertical lines on the right side move horizontally
-                                            // by diff.
-                                            if (epsilon.AreEqual(ln.StartPoint.x, boundBox.Right) && epsilon.AreEqual(ln.EndPoint.x, boundBox.Right))
-                                            {
+                                            // Line ends on the right side move by diff.
+                                            if (epsilon.AreEqual(ln.StartPoint.x, boundBox.Right))
                                                 ln.StartPoint.x += diff;
+                                            if (epsilon.AreEqual(ln.EndPoint.x, boundBox.Right))
                                                 ln.EndPoint.x += diff;
-                                            }
                                         }
                                     }
                                 }
@@ -226,13 +221,11 @@ namespace VDrawHelper
                                         if (cur is vdLine)
                                         {
                                             vdLine ln = cur as vdLine;
-                                            // Horizontal lines on the bottom side move vertically
-                                            // by diff.
-                                            if (epsilon.AreEqual(ln.StartPoint.y, boundBox.Bottom) && epsilon.AreEqual(ln.EndPoint.y, boundBox.Bottom))
-                                            {
+                                            // Line ends on the bottom side move by diff.
+                                            if (epsilon.AreEqual(ln.StartPoint.y, boundBox.Bottom))
                                                 ln.StartPoint.y += diff;
+                                            if (epsilon.AreEqual(ln.EndPoint.y, boundBox.Bottom))
                                                 ln.EndPoint.y += diff;
-                                            }
                                         }
                                     }
                                 }

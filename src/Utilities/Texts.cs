@@ -24,10 +24,8 @@ namespace Utilities
             { "cancel", "Cancel" },
             { "edit", "Edit Tag" },
             { "col_kind", "Kind" },
-            { "col_owner", "Owner" },
             { "col_layer", "Layer" },
             { "col_tag", "Tag" },
-            { "owner_layout", "Layout" },
         };
 
         public static bool Contains(string key)

@@ -37,7 +37,6 @@ namespace VDrawHelper.Controls
             _list.HideSelection = false;
             _list.Dock = DockStyle.Fill;
             _list.Columns.Add(Texts.Get("col_kind"), 110);
-            _list.Columns.Add(Texts.Get("col_owner"), 120);
             _list.Columns.Add(Texts.Get("col_layer"), 100);
             _list.Columns.Add(Texts.Get("col_tag"), 160);
             _list.DoubleClick += (sender, e) => EditSelected();
@@ -50,12 +49,6 @@ namespace VDrawHelper.Controls
 
             Controls.Add(_list);
             Controls.Add(_btnEdit);
-        }
-
-        /// <summary>The list; each item's Tag is its vdFigure.</summary>
-        public ListView TagList
-        {
-            get { return _list; }
         }
 
         public void Reload(Form owner, LanguageEnum language, vdDocument doc, string dbFilePath, string zipFileEntry, string dbZipCode, string tempFolder)
@@ -76,21 +69,21 @@ namespace VDrawHelper.Controls
                 {
                     foreach (vdFigure figure in doc.ActiveLayOut.Entities)
                     {
-                        AddItem(figure, Texts.Get("owner_layout"));
+                        AddItem(figure);
                     }
                 }
                 foreach (vdBlock block in doc.Blocks)
                 {
                     foreach (vdFigure figure in block.Entities)
                     {
-                        AddItem(figure, block.Name);
+                        AddItem(figure);
                     }
                 }
             }
             _list.EndUpdate();
         }
 
-        private void AddItem(vdFigure figure, string owner)
+        private void AddItem(vdFigure figure)
         {
             if (figure == null)
             {
@@ -102,7 +95,6 @@ namespace VDrawHelper.Controls
                 return;
             }
             ListViewItem item = new ListViewItem(figure.GetType().Name);
-            item.SubItems.Add(owner ?? "");
             item.SubItems.Add(figure.Layer != null ? figure.Layer.Name : "");
             item.SubItems.Add(property.PropValue != null ? property.PropValue.ToString().Trim() : "");
             item.Tag = figure;
@@ -117,7 +109,7 @@ namespace VDrawHelper.Controls
                 return;
             }
             vdFigure figure = (vdFigure)_list.SelectedItems[0].Tag;
-            string current = _list.SelectedItems[0].SubItems[3].Text;
+            string current = _list.SelectedItems[0].SubItems[2].Text;
 
             string tag;
             if (VDrawUIHelper.ShowDrawTagDialog(_language, current, out tag) == DialogResult.OK)

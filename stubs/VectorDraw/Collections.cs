@@ -122,14 +122,13 @@ namespace VectorDraw.Professional.vdCollections
         /// <summary>Adds the line types named in a .lin file ("*NAME,description" lines); known names are kept.</summary>
         public void Load(string fileName, bool b)
         {
-            foreach (KeyValuePair<string, string> entry in NameFile.Read(fileName))
+            foreach (string name in NameFile.Read(fileName))
             {
-                if (FindName(entry.Key) == null)
+                if (FindName(name) == null)
                 {
                     vdLineType lt = new vdLineType();
                     lt.SetUnRegisterDocument(Document);
-                    lt.Name = entry.Key;
-                    lt.Description = entry.Value;
+                    lt.Name = name;
                     AddItem(lt);
                 }
             }
@@ -143,14 +142,13 @@ namespace VectorDraw.Professional.vdCollections
         /// <summary>Adds the patterns named in a .pat file ("*NAME,description" lines); known names are kept.</summary>
         public void Load(string fileName, bool b)
         {
-            foreach (KeyValuePair<string, string> entry in NameFile.Read(fileName))
+            foreach (string name in NameFile.Read(fileName))
             {
-                if (FindName(entry.Key) == null)
+                if (FindName(name) == null)
                 {
                     vdHatchPattern hp = new vdHatchPattern();
                     hp.SetUnRegisterDocument(Document);
-                    hp.Name = entry.Key;
-                    hp.Description = entry.Value;
+                    hp.Name = name;
                     AddItem(hp);
                 }
             }
@@ -159,10 +157,10 @@ namespace VectorDraw.Professional.vdCollections
 
     internal static class NameFile
     {
-        // Name/description pairs of the "*NAME,description" header lines of a .lin or .pat file.
-        internal static List<KeyValuePair<string, string>> Read(string fileName)
+        // Names of the "*NAME,description" header lines of a .lin or .pat file.
+        internal static List<string> Read(string fileName)
         {
-            List<KeyValuePair<string, string>> result = new List<KeyValuePair<string, string>>();
+            List<string> result = new List<string>();
             foreach (string raw in File.ReadAllLines(fileName))
             {
                 string line = raw.Trim();
@@ -172,10 +170,9 @@ namespace VectorDraw.Professional.vdCollections
                 }
                 int comma = line.IndexOf(',');
                 string name = (comma < 0 ? line.Substring(1) : line.Substring(1, comma - 1)).Trim();
-                string description = comma < 0 ? "" : line.Substring(comma + 1).Trim();
                 if (name.Length > 0)
                 {
-                    result.Add(new KeyValuePair<string, string>(name, description));
+                    result.Add(name);
                 }
             }
             return result;

@@ -41,10 +41,8 @@ namespace VectorDraw.Professional.Constants
     /// <summary>Hatch fill mode; the program relies on 11 = fill with a block and 12 = fill with a named pattern.</summary>
     public enum VdConstFill
     {
-        VdFillModeNone = 0,
         VdFillModeSolid = 1,
         VdFillModeHatchBlock = 11,
-        VdFillModePattern = 12,
     }
 
     public enum VdConstHorJust

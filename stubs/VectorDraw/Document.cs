@@ -500,8 +500,7 @@ namespace VectorDraw.Professional.vdObjects
             }
             Matrix m = new Matrix();
             m.MirrorMatrix(p1, p2);
-            bool keep = string.Equals(keepOriginal, "yes", StringComparison.OrdinalIgnoreCase)
-                || string.Equals(keepOriginal, "y", StringComparison.OrdinalIgnoreCase);
+            bool keep = string.Equals(keepOriginal, "yes", StringComparison.OrdinalIgnoreCase);
             foreach (vdFigure f in new List<vdFigure>(selection))
             {
                 if (keep)
@@ -522,7 +521,7 @@ namespace VectorDraw.Professional.vdObjects
         {
             vdLayout layout = _doc.ActiveLayOut;
             string m = (mode ?? "").Trim().ToUpperInvariant();
-            if (m == "E" || m == "A")
+            if (m == "E")
             {
                 layout.ZoomExtents();
                 return;

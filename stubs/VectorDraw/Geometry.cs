@@ -96,44 +96,18 @@ namespace VectorDraw.Geometry
         public double Bulge { get; set; }
     }
 
-    public class gPoints : IEnumerable<gPoint>
+    public class gPoints
     {
         private readonly List<gPoint> _items = new List<gPoint>();
-
-        public int Count
-        {
-            get { return _items.Count; }
-        }
 
         public gPoint this[int index]
         {
             get { return _items[index]; }
-            set { _items[index] = value; }
         }
 
         public void Add(gPoint p)
         {
             _items.Add(p);
-        }
-
-        public void AddItem(gPoint p)
-        {
-            _items.Add(p);
-        }
-
-        public void RemoveAll()
-        {
-            _items.Clear();
-        }
-
-        public IEnumerator<gPoint> GetEnumerator()
-        {
-            return _items.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 
@@ -467,7 +441,6 @@ namespace VectorDraw.Geometry
         public enum LZeroSuppression
         {
             None = 0,
-            SuppressLeadingZeros = 4,
             SuppressTrailingZeros = 8,
         }
     }

@@ -288,13 +288,11 @@ namespace VectorDraw.Professional.vdPrimaries
     public class vdLineType : vdPrimary, INamedItem
     {
         public string Name { get; set; }
-        public string Description { get; set; }
     }
 
     public class vdHatchPattern : vdPrimary, INamedItem
     {
         public string Name { get; set; }
-        public string Description { get; set; }
     }
 
     /// <summary>Raster image definition: keeps the file's bytes and, when readable, its pixel size.</summary>

@@ -1,7 +1,7 @@
 // Stand-in for the third-party CAD library (framed control): a panel holding the drawing control and a
 // command line object. It is not the vendor's control: there is no property grid, command line window,
-// layout tabs, status bar, menu or tool bar; the layout switches and designer properties are only kept.
-using System.Collections.Generic;
+// layout tabs, status bar, menu or tool bar; the layout switches do nothing and the designer properties
+// are only kept.
 using System.Windows.Forms;
 using VectorDraw.Professional.Control;
 
@@ -21,7 +21,6 @@ namespace vdControls
 
         private readonly VectorDrawBaseControl _baseControl;
         private readonly vdCommandLine _commandLine;
-        private readonly Dictionary<LayoutStyle, bool> _layout = new Dictionary<LayoutStyle, bool>();
 
         public vdFramedControl()
         {
@@ -45,10 +44,9 @@ namespace vdControls
         public uint HistoryLines { get; set; }
         public uint PropertyGridWidth { get; set; }
 
-        /// <summary>Only remembers whether the panel should show (nothing is shown).</summary>
+        /// <summary>Does nothing: the stand-in has none of these panels.</summary>
         public void SetLayoutStyle(LayoutStyle style, bool visible)
         {
-            _layout[style] = visible;
         }
     }
 }

@@ -303,12 +303,14 @@ namespace VDrawHelper.Tests
 
             // AddOutlineSpecTable draws the same table straight into the block, unscaled.
             Host h2 = SheetWithPlaceholder("50", out sheet);
-            h2.Draw.AddOutlineSpecTable("SHEET", "SPEC", SpecSheets());
+            h2.Draw.AddOutlineSpecTable("SHEET", "SPEC", SpecSheets().Concat(SpecSheets()).ToList());
             List<vdFigure> figs = sheet.Entities.ToList();
             Assert.Null(VDraw.GetVdFigureBlock(sheet, "SPEC"));
-            Assert.Equal(8, figs.OfType<vdRect>().Count());
+            Assert.Equal(16, figs.OfType<vdRect>().Count());
             Assert.Contains(figs.OfType<vdRect>(), r => Near(r.InsertionPoint.x, 30) && Near(r.InsertionPoint.y, 37.5) && Near(r.Width, 10));
-            Assert.Equal(2, figs.OfType<vdText>().Count());
+            // Two sheets stack without overlap, rows 6.25 apart as drawn.
+            Assert.Equal(new[] { 25, 31.25, 37.5, 43.75 }, figs.OfType<vdRect>().Select(r => r.InsertionPoint.y).Distinct().OrderBy(y => y));
+            Assert.Equal(4, figs.OfType<vdText>().Count());
         }
 
         [Fact]

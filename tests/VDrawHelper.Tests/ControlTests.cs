@@ -158,6 +158,8 @@ namespace VDrawHelper.Tests
         public void UpdateScheme_ShowsGrantedFormats_TesterAddsImageAndVds_NothingHidesExport()
         {
             VDControl control = new VDControl();
+            // A host sets the scheme up in a form that is not yet shown.
+            new Form().Controls.Add(control);
             string[] formats = { "vDMLToolStripMenuItem", "dWGToolStripMenuItem", "dXFToolStripMenuItem", "pDFToolStripMenuItem", "iMAGEToolStripMenuItem", "vDSToolStripMenuItem" };
             Func<string> shown = () => string.Join(",", formats.Where(f => Toolbar.Item(control, f).Available).Select(f => f.Substring(0, 4)));
             Assert.Equal("vDML,dWGT,dXFT,pDFT,iMAG,vDST", shown());

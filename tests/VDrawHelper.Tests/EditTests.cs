@@ -61,7 +61,7 @@ namespace VDrawHelper.Tests
         {
             vdBlock part;
             Host h = PartHost(out part,
-                R("EDIT_BLOCK_TAG_REC_PLINE", "5", "PL", "-1", "", "3"),
+                R("EDIT_BLOCK_TAG_REC_PLINE", "5", "PL", "-1", "2", "3"),
                 R("EDIT_BLOCK_TAG_HATCH", "5", "H", "-2"),
                 R("EDIT_BLOCK_TAG_TEXT", "5", "T", "New"),
                 R("EDIT_CBLOCK_TAG_TEXT", "PART", "T", "Newer"),
@@ -73,9 +73,14 @@ namespace VDrawHelper.Tests
             vdInsert bolt = (vdInsert)part.Entities[2];
 
             h.Run(5);
-            Ext(((vdPolyline)part.Entities[0]).VertexList.GetBox(), -1, 13, 5, 0);
+            // Adjacent edges: each starts from the corners that the earlier columns left.
+            Ext(((vdPolyline)part.Entities[0]).VertexList.GetBox(), -1, 13, 7, 0);
             h.Run(6);
-            Assert.Single(Lines(part), l => Near(l.StartPoint.x, -2) && Near(l.EndPoint.x, -2));
+            List<vdLine> lines = Lines(part);
+            Assert.Single(lines, l => Near(l.StartPoint.x, -2) && Near(l.EndPoint.x, -2));
+            // The lines meeting the moved side follow it: the loop stays closed.
+            for (int i = 0; i < 4; i++)
+                Pt(lines[i].EndPoint, lines[(i + 1) % 4].StartPoint.x, lines[(i + 1) % 4].StartPoint.y);
             h.Run(7);
             Assert.Equal("New", text.TextString);
             h.Run(8);
