@@ -171,12 +171,17 @@ namespace VDrawHelper
                 if (!System.IO.Directory.Exists(tempFolder))
                     System.IO.Directory.CreateDirectory(tempFolder);
             }
-            VDraw.SaveVDMLDialog(_vdDoc, DefaultFileName, _explode, layers, tempFolder);
-
-            // Deletes recursively, so anything the save left in the folder is lost; if the save
-            // throws, the folder is left behind.
-            if (System.IO.Directory.Exists(tempFolder))
-                System.IO.Directory.Delete(tempFolder, true);
+            try
+            {
+                VDraw.SaveVDMLDialog(_vdDoc, DefaultFileName, _explode, layers, tempFolder);
+            }
+            finally
+            {
+                // Deletes recursively, so anything the save left in the folder is lost, also when
+                // the save throws.
+                if (System.IO.Directory.Exists(tempFolder))
+                    System.IO.Directory.Delete(tempFolder, true);
+            }
         }
 
         private void dWGToolStripMenuItem_Click(object sender, EventArgs e)
@@ -249,13 +254,19 @@ namespace VDrawHelper
         private void btnSpread_Click(object sender, EventArgs e)
         {
             // Disables the control during the handler so repeated clicks cannot start a second
-            // request; if a handler throws, the control stays disabled.
+            // request; it is enabled again even if a handler throws.
             this.Enabled = false;
             this.Cursor = Cursors.WaitCursor;
-            if (btnSpreadClick != null)
-                btnSpreadClick(sender, e);
-            this.Cursor = Cursors.Default;
-            this.Enabled = true;
+            try
+            {
+                if (btnSpreadClick != null)
+                    btnSpreadClick(sender, e);
+            }
+            finally
+            {
+                this.Cursor = Cursors.Default;
+                this.Enabled = true;
+            }
         }
         public event EventHandler btnSpreadClick;
         #endregion

@@ -91,10 +91,10 @@ namespace VDrawHelper
                 arc1.setDocumentDefaults();
                 arc1.Center = arc1Cen;
                 arc1.Radius = posX2;
-                // From 90 to 0 degrees, so the arc ends meet (0, posX2) and (posX2, 0), the inner
-                // ends of the two lines. Without that the joined polyline would have gaps.
-                arc1.StartAngle = Globals.DegreesToRadians(90);
-                arc1.EndAngle = Globals.DegreesToRadians(0);
+                // From 0 to 90 degrees, a quarter arc whose ends meet (posX2, 0) and (0, posX2), the
+                // inner ends of the two lines. Without that the joined polyline would have gaps.
+                arc1.StartAngle = Globals.DegreesToRadians(0);
+                arc1.EndAngle = Globals.DegreesToRadians(90);
 
                 gPoint pt3 = new gPoint(posX2, 0);
                 gPoint pt4 = new gPoint(posY1, 0);

@@ -607,7 +607,7 @@ namespace VDrawHelper
                 InterfaceHelper.InterfaceHelper.ChangeLanguageFileDialog(sfd);
                 if (sfd.ShowDialog() == DialogResult.OK)
                 {
-                    if (VDraw.SaveVDML(vdDoc, sfd.FileName, explode, layers, tempFolder))
+                    if (VDraw.SaveVDS(vdDoc, sfd.FileName, explode, layers, tempFolder))
                     {
                         Utilities.MessageBoxUtil.GetDialogResult("success_save");
                     }

@@ -667,7 +667,7 @@ namespace VDrawHelper
 				{
 					return;
 				}
-				if (cells[6].Value == null)
+				if (cells[1].Value == null)
 				{
 					return;
 				}

@@ -194,7 +194,7 @@ namespace VDrawHelper.Tests
                 Tuple.Create(R("BENDING_NOTCH", "10", "4", "100", "0", "90"), new double[] { 90, 0, 100, 4 }),
                 Tuple.Create(R("L_NOTCH_1", "20", "30", "5", "8"), new double[] { -5, 0, 30, 20 }),
                 Tuple.Create(R("L_NOTCH_2", "20", "30", "5", "8"), new double[] { 0, -5, 30, 20 }),
-                Tuple.Create(R("L_NOTCH_3", "20", "30", "5"), (double[])null),
+                Tuple.Create(R("L_NOTCH_3", "20", "30", "5"), new double[] { 0, 0, 30, 20 }),
             };
             Host host = new Host(rows.Select(r => r.Item1).ToArray());
             host.RunAll();
@@ -211,6 +211,8 @@ namespace VDrawHelper.Tests
                 Assert.Equal(box, new[] { v.Min(p => p.x), v.Min(p => p.y), v.Max(p => p.x), v.Max(p => p.y) }
                     .Select(d => Math.Round(d, 6)).ToArray());
             }
+            // L_NOTCH_3's corner is a quarter arc, so its bulge is tan(90 / 4 degrees) in size.
+            Assert.Equal(Math.Tan(Math.PI / 8), host.Entities.OfType<vdPolyline>().Single(f => RowOf(f) == 11).VertexList.OfType<Vertex>().Max(v => Math.Abs(v.Bulge)), 6);
         }
 
         [Fact]
@@ -219,7 +221,9 @@ namespace VDrawHelper.Tests
             Host host = new Host(
                 R("TEXT", "1", "2", "3.5", "1", "", "90", "", "1", "1", "", "Hello"),
                 R("MTEXT", "5", "6", "2", "", "", "", "40", "6", "0", "", "Note"),
-                R("LEADER", "0,0,10,5,7", "", "", "", "1.5", "3", "1", "-2", "2", ""));
+                R("LEADER", "0,0,10,5,7", "", "", "", "1.5", "3", "1", "-2", "2", ""),
+                R("MTEXT", "5", "6", "2", "", "", "", "40", "6", "0", "", "Other"),
+                R("LEADER", "0,0,4,4", "", "", "", "", "", "", "", "4", ""));
             host.Run(0);
             host.Run(1);
             vdMText original = host.Entities.OfType<vdMText>().Single();
@@ -251,6 +255,11 @@ namespace VDrawHelper.Tests
             Assert.DoesNotContain(original, host.Entities);
             Assert.Same(leader.LeaderMText, host.Entities.OfType<vdMText>().Single());
             Assert.Equal(3, host.Entities.Count);
+
+            // A blank leader-type cell keeps the default type; the leader is still drawn.
+            host.Run(3);
+            host.Run(4);
+            Assert.Equal("Other", host.Entities.OfType<vdLeader>().Single(f => RowOf(f) == 4).LeaderMText.TextString);
         }
 
         [Fact]
