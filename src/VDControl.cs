@@ -282,47 +282,47 @@ namespace VDrawHelper
         #region Contract Tag
         private void btnAddTag_Click(object sender, EventArgs e)
         {
-            List<vdFigure> owners = new List<vdFigure>();
+            List<vdFigure> selectedFigures = new List<vdFigure>();
 
-            vdSelections visiSels = _vdDoc.Selections;
-            if (visiSels != null)
+            vdSelections selections = _vdDoc.Selections;
+            if (selections != null)
             {
-                foreach (vdSelect visiSel in visiSels)
+                foreach (vdSelect selection in selections)
                 {
-                    foreach (vdFigure owner in visiSel)
+                    foreach (vdFigure figure in selection)
                     {
-                        owners.Add(owner);
+                        selectedFigures.Add(figure);
                     }
                 }
             }
             string errorMessage = "";
             // Exactly one figure must be selected across all selection sets; with more than one,
             // every selection is cleared as well as showing the error.
-            if (owners.Count == 0 || owners.Count > 1)
+            if (selectedFigures.Count == 0 || selectedFigures.Count > 1)
             {
                 errorMessage = "err_noselect";
-                if (owners.Count > 1)
+                if (selectedFigures.Count > 1)
                 {
                     _vdDoc.Selections.RemoveAll();
                 }
             }
 
-            System.Windows.Forms.DialogResult res = System.Windows.Forms.DialogResult.Cancel;
+            DialogResult res = DialogResult.Cancel;
             if (errorMessage == "")
             {
-                vdFigure vdf = owners[0];
+                vdFigure vdf = selectedFigures[0];
 
 
                 string txtTag = null;
-                vdXProperty xProper = vdf.XProperties.FindName("TAG");
-                if (xProper != null)
+                vdXProperty xProperty = vdf.XProperties.FindName("TAG");
+                if (xProperty != null)
                 {
                     // Any existing TAG value is trimmed and offered as the dialog's starting text.
-                    txtTag = ((object)xProper.PropValue).ToString().Trim();
+                    txtTag = xProperty.PropValue.ToString().Trim();
                 }
                 string tag;
                 res = VDrawUIHelper.ShowDrawTagDialog(this._selectedLanguage, txtTag, out tag);
-                if (res == System.Windows.Forms.DialogResult.OK)
+                if (res == DialogResult.OK)
                 {
                     VDrawUIHelper.UpdateTag(vdf, tag);
                     // The document is saved straight after the tag changes, so a cancelled dialog
@@ -338,7 +338,7 @@ namespace VDrawHelper
             else
             {
                 // Success is shown only when the dialog was confirmed; a cancel shows nothing.
-                if (res == System.Windows.Forms.DialogResult.OK)
+                if (res == DialogResult.OK)
                 {
                     MessageBoxUtil.GetDialogResult("success_save", (string)null);
                 }
