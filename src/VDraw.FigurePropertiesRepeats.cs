@@ -513,43 +513,43 @@ namespace VDrawHelper
             }
             try
             {
-                List<string> list = returnStringList(cells, -1);
+                List<string> values = returnStringList(cells, -1);
                 int noOfRepeat;
-                if (int.TryParse(list[8], out noOfRepeat))
+                if (int.TryParse(values[8], out noOfRepeat))
                 {
                     cells[9].ClearValue();
-                    List<List<double>> list2 = new List<List<double>>();
+                    List<List<double>> pointSets = new List<List<double>>();
                     for (int index = 0; index < noOfRepeat; index++)
                     {
                         cells[9].ValueAssignment(index + 1);
-                        List<double> items;
-                        if (verifyDoubleCells(cells, 8, out items))
+                        List<double> pointSet;
+                        if (verifyDoubleCells(cells, 8, out pointSet))
                         {
-                            list2.Add(items);
+                            pointSets.Add(pointSet);
                         }
                         else
                         {
                             return;
                         }
                     }
-                    if (list2.Count > 0)
+                    if (pointSets.Count > 0)
                     {
                         // The first set decides the direction. Matching X means a vertical pair,
                         // and otherwise the Y values must match. Every later set must have the
                         // same direction, or nothing is drawn.
-                        bool xAreEqual = list2[0][0].AreEqual(list2[0][2]);
-                        if (!xAreEqual && !list2[0][1].AreEqual(list2[0][3]))
+                        bool xAreEqual = pointSets[0][0].AreEqual(pointSets[0][2]);
+                        if (!xAreEqual && !pointSets[0][1].AreEqual(pointSets[0][3]))
                         {
                             return;
                         }
-                        for (int index = 1; index < list2.Count; index++)
+                        for (int index = 1; index < pointSets.Count; index++)
                         {
-                            bool yAreEqual = list2[index][0].AreEqual(list2[index][2]);
-                            if (!yAreEqual && !list2[index][1].AreEqual(list2[index][3]))
+                            bool setXAreEqual = pointSets[index][0].AreEqual(pointSets[index][2]);
+                            if (!setXAreEqual && !pointSets[index][1].AreEqual(pointSets[index][3]))
                             {
                                 return;
                             }
-                            if (xAreEqual != yAreEqual)
+                            if (xAreEqual != setXAreEqual)
                             {
                                 return;
                             }
@@ -558,38 +558,38 @@ namespace VDrawHelper
                         {
                             // Sorted along the axis that varies within each pair, so the
                             // dimensions are laid down in order.
-                            list2 = list2.OrderBy((List<double> obj) =>  obj[0]).ToList();
+                            pointSets = pointSets.OrderBy((List<double> obj) => obj[0]).ToList();
                         }
                         else
                         {
-                            list2 = list2.OrderBy((List<double> obj) => obj[1]).ToList();
+                            pointSets = pointSets.OrderBy((List<double> obj) => obj[1]).ToList();
                         }
 
                         double tLenOffset = 0;
-                        if (list[10] != null)
+                        if (values[10] != null)
                         {
                             double v;
-                            if (double.TryParse(list[10], out v))
+                            if (double.TryParse(values[10], out v))
                             {
                                 tLenOffset = v;
                             }
                         }
 
                         double textSize = 0;
-                        if (list[11] != null)
+                        if (values[11] != null)
                         {
                             double v;
-                            if (double.TryParse(list[11], out v))
+                            if (double.TryParse(values[11], out v))
                             {
                                 textSize = v;
                             }
                         }
 
                         int noOfDecimalPlaces = 0;
-                        if (list[12] != null)
+                        if (values[12] != null)
                         {
                             int v;
-                            if (int.TryParse(list[12], out v))
+                            if (int.TryParse(values[12], out v))
                             {
                                 noOfDecimalPlaces = v;
                             }
@@ -607,22 +607,22 @@ namespace VDrawHelper
                         }
                         fmt = fmt + "}";
 
-                        string prefix = list[13];
-                        string postfix = list[14];
+                        string prefix = values[13];
+                        string postfix = values[14];
                         var textColor = cells[15].BackColor;
                         var lineColor = cells[16].BackColor;
                         int rowIndex = cells[0].Row.Index;
 
-                        for (int index = 0; index < list2.Count; index++)
+                        for (int index = 0; index < pointSets.Count; index++)
                         {
-                            double posX1 = list2[index][0];
-                            double posY1 = list2[index][1];
-                            double posX2 = list2[index][2];
-                            double posY2 = list2[index][3];
-                            double txtPosX = list2[index][4];
-                            double txtPosY = list2[index][5];
-                            double rot = list2[index][6];
-                            double leaderLen = list2[index][7];
+                            double posX1 = pointSets[index][0];
+                            double posY1 = pointSets[index][1];
+                            double posX2 = pointSets[index][2];
+                            double posY2 = pointSets[index][3];
+                            double txtPosX = pointSets[index][4];
+                            double txtPosY = pointSets[index][5];
+                            double rot = pointSets[index][6];
+                            double leaderLen = pointSets[index][7];
                             DrawDimOrdinateEx(xAreEqual, posX1, posY1, posX2, posY2, tLenOffset, fmt, rot, leaderLen, prefix, postfix, textSize, textColor, lineColor, rowIndex, txtPosX, txtPosY);
                         }
                     }
