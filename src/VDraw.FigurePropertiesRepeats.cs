@@ -646,19 +646,19 @@ namespace VDrawHelper
             vdEntities vElements = getEntities();
             int count = vElements.Count;
 
-            Cell cell1 = cells[0];
+            Cell cell = cells[0];
 
-            string noOfRepeat2Str = cells[1].Value.ToString().Trim();
-            string noOfRepeat1Str = cells[2].Value.ToString().Trim();
-            int noOfRepeat1;
-            int noOfRepeat2;
-            int.TryParse(noOfRepeat1Str, out noOfRepeat1);
-            int.TryParse(noOfRepeat2Str, out noOfRepeat2);
+            string startRowStr = cells[1].Value.ToString().Trim();
+            string endRowStr = cells[2].Value.ToString().Trim();
+            int endRow;
+            int startRow;
+            int.TryParse(endRowStr, out endRow);
+            int.TryParse(startRowStr, out startRow);
 
-            for (int index4 = noOfRepeat2 - 1; index4 < noOfRepeat1; index4++)
+            for (int j = startRow - 1; j < endRow; j++)
             {
-                Cell cell3 = _svDrawing.Cells[index4, cell1.Column.Index];
-                RunCommand(cell3, _svDrawing);
+                Cell tmpCell = _svDrawing.Cells[j, cell.Column.Index];
+                RunCommand(tmpCell, _svDrawing);
             }
             string noOfRepDistStr = cells[3].Value.ToString().Trim();
             string noOfRepDistStr2 = cells[4].Value.ToString().Trim();
@@ -701,33 +701,33 @@ namespace VDrawHelper
             vdEntities vElements = getEntities();
             int count = vElements.Count;
 
-            Cell cell1 = cells[0];
+            Cell cell = cells[0];
 
-            string noOfRepeat2Str = cells[1].Value.ToString().Trim();
-            string noOfRepeat1Str = cells[2].Value.ToString().Trim();
-            int noOfRepeat1;
-            int noOfRepeat2;
-            int.TryParse(noOfRepeat1Str, out noOfRepeat1);
-            int.TryParse(noOfRepeat2Str, out noOfRepeat2);
+            string startRowStr = cells[1].Value.ToString().Trim();
+            string endRowStr = cells[2].Value.ToString().Trim();
+            int endRow;
+            int startRow;
+            int.TryParse(endRowStr, out endRow);
+            int.TryParse(startRowStr, out startRow);
 
-            for (int index4 = noOfRepeat2 - 1; index4 < noOfRepeat1; index4++)
+            for (int j = startRow - 1; j < endRow; j++)
             {
-                Cell cell3 = _svDrawing.Cells[index4, cell1.Column.Index];
-                RunCommand(cell3, _svDrawing);
+                Cell tmpCell = _svDrawing.Cells[j, cell.Column.Index];
+                RunCommand(tmpCell, _svDrawing);
             }
-            string noOfRepDistStr = cells[3].Value.ToString().Trim();
-            string noOfRepDistStr2 = cells[4].Value.ToString().Trim();
-            string distStr = cells[5].Value.ToString().Trim();
-            string distStr2 = cells[6].Value.ToString().Trim();
+            string posX1Str = cells[3].Value.ToString().Trim();
+            string posY1Str = cells[4].Value.ToString().Trim();
+            string posX2Str = cells[5].Value.ToString().Trim();
+            string posY2Str = cells[6].Value.ToString().Trim();
 
             double posX1;
             double posY1;
             double posX2;
             double posY2;
-            double.TryParse(noOfRepDistStr, out posX1);
-            double.TryParse(noOfRepDistStr2, out posY1);
-            double.TryParse(distStr, out posX2);
-            double.TryParse(distStr2, out posY2);
+            double.TryParse(posX1Str, out posX1);
+            double.TryParse(posY1Str, out posY1);
+            double.TryParse(posX2Str, out posX2);
+            double.TryParse(posY2Str, out posY2);
             gPoint pt1 = new gPoint(posX1, posY1);
             gPoint pt2 = new gPoint(posX2, posY2);
 
