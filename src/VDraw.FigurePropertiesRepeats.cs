@@ -103,11 +103,11 @@ namespace VDrawHelper
                 line2.SetUnRegisterDocument(_vdDoc);
                 line2.setDocumentDefaults();
 
-                List<vdFigure> list = new List<vdFigure>() { line1, arc1, line2 };
-                List<Cell> cells2 = cells.GetRange(6, 4);
+                List<vdFigure> figures = new List<vdFigure>() { line1, arc1, line2 };
+                List<Cell> styleCells = cells.GetRange(6, 4);
                 // The value named notchRadius is passed as the rotation in degrees, and the
                 // spacings as the X and Y offsets.
-                convertToPLine(list, notchRadius, spacingX, spacingY, cells2);
+                convertToPLine(figures, notchRadius, spacingX, spacingY, styleCells);
             }
             catch (Exception ex)
             {
@@ -344,7 +344,7 @@ namespace VDrawHelper
                 string spacingXStr = cells[5].Value.ToString().Trim();
                 string spacingYStr = cells[6].Value.ToString().Trim();
                 string noOfRepeatStr = cells[7].Value.ToString().Trim();
-                string noOfRepeat2Str = cells[10].Value.ToString().Trim();
+                string centreModeStr = cells[10].Value.ToString().Trim();
                 string widthStr = cells[8].Value.ToString().Trim();
                 string heightStr = cells[9].Value.ToString().Trim();
                 // The block name takes the command row index, so each repeat row owns its own
@@ -354,8 +354,8 @@ namespace VDrawHelper
                 // Saves the enclosing block, because RunCommand on the source rows draws into the
                 // new block; it is restored after EndBlock so the insert lands where this row
                 // belongs.
-                vdBlock cbk = _currentBlock;
-                vdBlock vdb = CreateBlockEx(blockName);
+                vdBlock prvBlk = _currentBlock;
+                vdBlock repeatBlk = CreateBlockEx(blockName);
                 // Sheet row numbers are 1-based and the cell grid is 0-based, so startRow 3 and
                 // endRow 5 run grid rows 2 to 4 inclusive.
                 for (int j = startRow - 1; j < endRow; j++)
@@ -364,7 +364,7 @@ namespace VDrawHelper
                     RunCommand(tmpCell, _svDrawing);
                 }
                 EndBlock();
-                _currentBlock = cbk;
+                _currentBlock = prvBlk;
 
                 double width = 0;
                 double height = 0;
@@ -391,7 +391,7 @@ namespace VDrawHelper
                     // Example: width 100 and spacing 25 give 4 + 1 = 5 copies. A zero spacing with
                     // a nonzero width divides by zero before the int cast.
                     noOfRepeatX = (int)(width / spacingX) + 1;
-                    if (noOfRepeat2Str.Contains("X"))
+                    if (centreModeStr.Contains("X"))
                     {
                         // Centres the run inside the width when the mode cell contains "X".
                         // Example: posX 0, width 100, 5 copies at 25 give 0 + 50 - 62.5 = -12.5.
@@ -402,7 +402,7 @@ namespace VDrawHelper
                 if (height != 0)
                 {
                     noOfRepeatY = (int)(height / spacingY) + 1;
-                    if (noOfRepeat2Str.Contains("Y"))
+                    if (centreModeStr.Contains("Y"))
                     {
                         // Same centring on Y when the mode cell contains "Y"; it uses noOfRepeatY
                         // times spacingY, not the height.
@@ -420,7 +420,7 @@ namespace VDrawHelper
                     ptrInsEnt.SetUnRegisterDocument(_vdDoc);
                     ptrInsEnt.setDocumentDefaults();
 
-                    ptrInsEnt.Block = vdb;
+                    ptrInsEnt.Block = repeatBlk;
                     ptrInsEnt.InsertionPoint = newPos;
                     // Tags the insert with its row so Dim_Tag and Dim_Tag_Modify can find it again
                     // by row.
@@ -470,20 +470,20 @@ namespace VDrawHelper
                 Cell cell = cells[0];
                 string startRowStr = cells[1].Value.ToString().Trim();
                 string endRowStr = cells[2].Value.ToString().Trim();
-                string noOfRepeat = cells[3].Value.ToString().Trim();
-                Cell cell2 = cells[4];
-                cell2.ClearValue();
+                string noOfRepeatStr = cells[3].Value.ToString().Trim();
+                Cell passCell = cells[4];
+                passCell.ClearValue();
 
                 int startRow;
                 int endRow;
-                int noOfRepeat1;
+                int noOfRepeat;
                 int.TryParse(startRowStr, out startRow);
                 int.TryParse(endRowStr, out endRow);
-                int.TryParse(noOfRepeat, out noOfRepeat1);
+                int.TryParse(noOfRepeatStr, out noOfRepeat);
 
-                for (int index = 0; index < noOfRepeat1; index++)
+                for (int index = 0; index < noOfRepeat; index++)
                 {
-                    cell2.Value = index + 1;
+                    passCell.Value = index + 1;
                     for (int j = startRow - 1; j < endRow; j++)
                     {
                         Cell tmpCell = _svDrawing.Cells[j, cell.Column.Index];
