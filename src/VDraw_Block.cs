@@ -55,7 +55,7 @@ namespace VDrawHelper
                             {
                                 // A value that does not parse leaves the offset at 0, so the
                                 // vertices stay where they are.
-                                double width; double.TryParse(cells[2].Value.ToString().Trim(), out width);
+                                double leftOffset; double.TryParse(cells[2].Value.ToString().Trim(), out leftOffset);
                                 // Vertices are matched by exact corner coordinates, which assumes
                                 // the outline is an axis-aligned rectangle whose corners are real
                                 // vertices.
@@ -63,8 +63,8 @@ namespace VDrawHelper
                                 gPoint pt3 = new gPoint(boundBox.Left, boundBox.Bottom);
                                 int index2 = verts.FindVertexPoint(pt2);
                                 int index3 = verts.FindVertexPoint(pt3);
-                                ((gPoint)verts[index2]).Offset(width, 0, 0);
-                                ((gPoint)verts[index3]).Offset(width, 0, 0);
+                                verts[index2].Offset(leftOffset, 0, 0);
+                                verts[index3].Offset(leftOffset, 0, 0);
                                 // The list is assigned back so the polyline picks up the moved
                                 // vertices.
                                 pl.VertexList = verts;
@@ -74,27 +74,27 @@ namespace VDrawHelper
                                 boundBox = verts.GetBox();
                                 // A positive value moves the top edge up and a negative value
                                 // moves it down. For example, 5 lifts both top corners by 5 units.
-                                double height; double.TryParse(cells[3].Value.ToString().Trim(), out height);
+                                double topOffset; double.TryParse(cells[3].Value.ToString().Trim(), out topOffset);
                                 gPoint pt3 = new gPoint(boundBox.Left, boundBox.Top);
                                 gPoint pt4 = new gPoint(boundBox.Right, boundBox.Top);
                                 int index3 = verts.FindVertexPoint(pt3);
                                 int index4 = verts.FindVertexPoint(pt4);
-                                ((gPoint)verts[index3]).Offset(0, height, 0);
-                                ((gPoint)verts[index4]).Offset(0, height, 0);
+                                verts[index3].Offset(0, topOffset, 0);
+                                verts[index4].Offset(0, topOffset, 0);
                                 pl.VertexList = verts;
                             }
                             if (cells[4].Value != null)
                             {
                                 boundBox = verts.GetBox();
-                                // Offsets the right edge horizontally in the same way the width
+                                // Offsets the right edge horizontally in the same way the leftOffset
                                 // column offsets the left edge.
-                                double thickness; double.TryParse(cells[4].Value.ToString().Trim(), out thickness);
+                                double rightOffset; double.TryParse(cells[4].Value.ToString().Trim(), out rightOffset);
                                 gPoint pt2 = new gPoint(boundBox.Right, boundBox.Top);
                                 gPoint pt3 = new gPoint(boundBox.Right, boundBox.Bottom);
                                 int index2 = verts.FindVertexPoint(pt2);
                                 int index3 = verts.FindVertexPoint(pt3);
-                                ((gPoint)verts[index2]).Offset(thickness, 0, 0);
-                                ((gPoint)verts[index3]).Offset(thickness, 0, 0);
+                                verts[index2].Offset(rightOffset, 0, 0);
+                                verts[index3].Offset(rightOffset, 0, 0);
                                 pl.VertexList = verts;
                             }
 
@@ -102,13 +102,13 @@ namespace VDrawHelper
                             {
                                 boundBox = verts.GetBox();
                                 // Offsets the bottom edge vertically.
-                                double thickness; double.TryParse(cells[5].Value.ToString().Trim(), out thickness);
+                                double bottomOffset; double.TryParse(cells[5].Value.ToString().Trim(), out bottomOffset);
                                 gPoint pt2 = new gPoint(boundBox.Left, boundBox.Bottom);
                                 gPoint pt3 = new gPoint(boundBox.Right, boundBox.Bottom);
                                 int index2 = verts.FindVertexPoint(pt2);
                                 int index3 = verts.FindVertexPoint(pt3);
-                                ((gPoint)verts[index2]).Offset(0, thickness, 0);
-                                ((gPoint)verts[index3]).Offset(0, thickness, 0);
+                                verts[index2].Offset(0, bottomOffset, 0);
+                                verts[index3].Offset(0, bottomOffset, 0);
                                 pl.VertexList = verts;
                             }
                         }
