@@ -490,10 +490,10 @@ namespace VDrawHelper
             {
                 if (cells.Count != 3) return;
                 if (cells[0].Value == null) return;
-                string st = cells[0].Value.ToString().Trim();
+                string stId = cells[0].Value.ToString().Trim();
 
                 int id;
-                if (int.TryParse(st, out id))
+                if (int.TryParse(stId, out id))
                 {
                     id -= 1;//convert from row index base 1 to base 0
                     vdInsert ins = getVdInsert(getEntities(), "Object Row", id);
@@ -838,12 +838,12 @@ namespace VDrawHelper
 
                         string stTextHeight = cells[1].Value.ToString();
                         string stArrowSize = cells[2].Value.ToString();
-                        double val;
-                        if (double.TryParse(stTextHeight, out val))
-                            textHeight = val;
-                        double val01;
-                        if (double.TryParse(stArrowSize, out val01))
-                            arrowSize = val01;
+                        double valTextHeight;
+                        if (double.TryParse(stTextHeight, out valTextHeight))
+                            textHeight = valTextHeight;
+                        double valArrowSize;
+                        if (double.TryParse(stArrowSize, out valArrowSize))
+                            arrowSize = valArrowSize;
 
                         OverwriteDimProp(blk, textHeight, arrowSize);
                     }
