@@ -540,7 +540,6 @@ namespace VDrawHelper
                         double x, y;
                         double.TryParse(stX, out x);
                         double.TryParse(stY, out y);
-                        Matrix mat = new Matrix(Matrix.Identity);
                         gPoint offset = new gPoint(x, y);
                         // The offset is added to the current point. For example, (10, 4) with dx =
                         // 2 and dy = -1 gives (12, 3).
@@ -588,7 +587,6 @@ namespace VDrawHelper
                     vdInsert ins = getVdInsert(getEntities(), "Object Row", i);
                     if (ins != null)
                     {
-                        Matrix mat = new Matrix(Matrix.Identity);
                         gPoint offset = new gPoint(difX, difY);
                         ins.InsertionPoint = ins.InsertionPoint + offset;
                         ins.Update();
