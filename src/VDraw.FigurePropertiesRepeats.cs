@@ -660,19 +660,19 @@ namespace VDrawHelper
                 Cell tmpCell = _svDrawing.Cells[j, cell.Column.Index];
                 RunCommand(tmpCell, _svDrawing);
             }
-            string noOfRepDistStr = cells[3].Value.ToString().Trim();
-            string noOfRepDistStr2 = cells[4].Value.ToString().Trim();
-            string distStr = cells[5].Value.ToString().Trim();
-            string distStr2 = cells[6].Value.ToString().Trim();
+            string noOfRepeatXStr = cells[3].Value.ToString().Trim();
+            string noOfRepeatYStr = cells[4].Value.ToString().Trim();
+            string spacingXStr = cells[5].Value.ToString().Trim();
+            string spacingYStr = cells[6].Value.ToString().Trim();
 
-            int noOfRepDist;
-            int noOfRepDist2;
-            double dist;
-            double dist2;
-            int.TryParse(noOfRepDistStr, out noOfRepDist);
-            int.TryParse(noOfRepDistStr2, out noOfRepDist2);
-            double.TryParse(distStr, out dist);
-            double.TryParse(distStr2, out dist2);
+            int noOfRepeatX;
+            int noOfRepeatY;
+            double spacingX;
+            double spacingY;
+            int.TryParse(noOfRepeatXStr, out noOfRepeatX);
+            int.TryParse(noOfRepeatYStr, out noOfRepeatY);
+            double.TryParse(spacingXStr, out spacingX);
+            double.TryParse(spacingYStr, out spacingY);
 
             vdSelection vs = new vdSelection();
             List<vdFigure> list = new List<vdFigure>();
@@ -683,7 +683,7 @@ namespace VDrawHelper
                 vs.AddItem(e);
                 list.Add(e);
             }
-            _vdDoc.CommandAction.CmdArrayRectangular(vs, noOfRepDist, noOfRepDist2, dist, dist2);
+            _vdDoc.CommandAction.CmdArrayRectangular(vs, noOfRepeatX, noOfRepeatY, spacingX, spacingY);
         }
         /// <summary>
         /// Runs the source rows and mirrors only the new entities across the line through the two
