@@ -215,9 +215,9 @@ namespace VDrawHelper
         /// An empty cell colour falls back to the active dimension line colour for dimensions, and
         /// to the active layer pen colour for other figures.
         /// </summary>
-        private void assignColor(vdFigure vF, Color Color)
+        private void assignColor(vdFigure vF, Color color)
         {
-            if (Color.IsEmpty)
+            if (color.IsEmpty)
             {
                 if (vF is vdDimension)
                 {
@@ -227,7 +227,7 @@ namespace VDrawHelper
                 vF.PenColor = _vdDoc.ActiveLayer.PenColor;
                 return;
             }
-            vF.PenColor.FromSystemColor(Color);
+            vF.PenColor.FromSystemColor(color);
         }
         private void assignLineThk(vdFigure vF, double thk)
         {
