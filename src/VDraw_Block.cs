@@ -86,7 +86,7 @@ namespace VDrawHelper
                             if (cells[4].Value != null)
                             {
                                 boundBox = verts.GetBox();
-                                // Offsets the right edge horizontally in the same way the leftOffset
+                                // Offsets the right edge horizontally in the same way the left offset
                                 // column offsets the left edge.
                                 double rightOffset; double.TryParse(cells[4].Value.ToString().Trim(), out rightOffset);
                                 gPoint pt2 = new gPoint(boundBox.Right, boundBox.Top);

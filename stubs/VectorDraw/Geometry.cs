@@ -319,22 +319,6 @@ namespace VectorDraw.Geometry
             IdentityMatrix();
         }
 
-        public Matrix(Matrix source)
-        {
-            _a = source._a;
-            _b = source._b;
-            _c = source._c;
-            _d = source._d;
-            _e = source._e;
-            _f = source._f;
-            _tz = source._tz;
-        }
-
-        public static Matrix Identity
-        {
-            get { return new Matrix(); }
-        }
-
         public void IdentityMatrix()
         {
             _a = _d = 1.0;
