@@ -13,7 +13,6 @@ using FarPoint.Win.Spread;
 using Utilities.Diagnostic;
 using FarPointHelper;
 using DataShared;
-using VDrawHelper;
 
 namespace VDrawHelper {
   public partial class VDraw {
