@@ -136,23 +136,23 @@ namespace VDrawHelper {
         mainLeader.Invalidate();
 
         //look for alignment	
-        vdLeader leader = getVdLeader(getEntities(), vdXprop.Name, vdXprop.PropValue.ToString());
-        if (leader != null) {
+        vdLeader neighbourLeader = getVdLeader(getEntities(), vdXprop.Name, vdXprop.PropValue.ToString());
+        if (neighbourLeader != null) {
           if (isVertical) {
             // Leaders count as neighbours only when their ends share the same Y within tolerance.
             // The gap is measured from the neighbour's right edge to this leader's left edge.
-            if (epsilon.AreEqual(mainLeader.VertexList.Last().y, leader.VertexList.Last().y)) {
-              double x1 = mainLeader.BoundingBox.Left;
-              double x2 = leader.BoundingBox.Right;
-              if (x1 - x2 < spacing) {
+            if (epsilon.AreEqual(mainLeader.VertexList.Last().y, neighbourLeader.VertexList.Last().y)) {
+              double mainLeft = mainLeader.BoundingBox.Left;
+              double neighbourRight = neighbourLeader.BoundingBox.Right;
+              if (mainLeft - neighbourRight < spacing) {
                 pts.Clear();
                 gPoint cBend1 = new gPoint(X1, Bend1);
                 // The rerouted path keeps the start, runs along the original X to Bend1, then jogs
                 // to the neighbour's right edge plus spacing at Bend2, then runs straight to Y2.
                 // For example, a neighbour's right edge at 10 with spacing 0.15 puts the new end
                 // at x = 10.15.
-                gPoint cBend2 = new gPoint(x2 + spacing, Bend2);
-                gPoint cBend3 = new gPoint(x2 + spacing, Y2);
+                gPoint cBend2 = new gPoint(neighbourRight + spacing, Bend2);
+                gPoint cBend3 = new gPoint(neighbourRight + spacing, Y2);
                 pts.Add(p1s);
                 pts.Add(cBend1);
                 pts.Add(cBend2);
@@ -161,15 +161,15 @@ namespace VDrawHelper {
             }
           }
           else {
-            if (epsilon.AreEqual(mainLeader.VertexList.Last().x, leader.VertexList.Last().x)) {
-              double y2 = leader.BoundingBox.Top;
+            if (epsilon.AreEqual(mainLeader.VertexList.Last().x, neighbourLeader.VertexList.Last().x)) {
+              double neighbourTop = neighbourLeader.BoundingBox.Top;
               // The horizontal case mirrors the vertical one: the gap is measured from the
-              // neighbour's top to this leader's bottom, and the end is pushed to y2 plus spacing.
-              if (mainLeader.BoundingBox.Bottom - y2 < spacing) {
+              // neighbour's top to this leader's bottom, and the end is pushed to neighbourTop plus spacing.
+              if (mainLeader.BoundingBox.Bottom - neighbourTop < spacing) {
                 pts.Clear();
                 gPoint cBend1 = new gPoint(Bend1, Y1);
-                gPoint cBend2 = new gPoint(Bend2, y2 + spacing);
-                gPoint cBend3 = new gPoint(X2, y2 + spacing);
+                gPoint cBend2 = new gPoint(Bend2, neighbourTop + spacing);
+                gPoint cBend3 = new gPoint(X2, neighbourTop + spacing);
                 pts.Add(p1s);
                 pts.Add(cBend1);
                 pts.Add(cBend2);
