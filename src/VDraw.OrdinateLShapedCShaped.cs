@@ -212,7 +212,7 @@ namespace VDrawHelper {
     }
     /// <summary>
     /// Outlines a quarter-arc corner between a vertical break line and a horizontal line. The row
-    /// must have exactly 10 cells: 0 to 2 are sizes, 3 to 5 are the break settings, and 6 to 9 are
+    /// must have exactly 10 cells: 0 to 2 are sizes, 3 to 5 are X, Y and rotation, and 6 to 9 are
     /// handed on to convertToPLine.
     /// </summary>
     private void DrawLineArcLine(List<Cell> cells) {
@@ -226,16 +226,16 @@ namespace VDrawHelper {
         string stSmallerDia = cells[0].Value.ToString();
         string stHoleDia = cells[1].Value.ToString();
         string stPLineRadius = cells[2].Value.ToString();
-        // Blank break cells default to "0".
-        string stBreak = "0";
+        // Blank placement cells default to "0".
+        string stLocX = "0";
         if (cells[3].Value != null)
-          stBreak = cells[3].Value.ToString().Trim();
-        string stBreakX = "0";
+          stLocX = cells[3].Value.ToString().Trim();
+        string stLocY = "0";
         if (cells[4].Value != null)
-          stBreakX = cells[4].Value.ToString().Trim();
-        string stBreakY = "0";
+          stLocY = cells[4].Value.ToString().Trim();
+        string stRotation = "0";
         if (cells[5].Value != null)
-          stBreakY = cells[5].Value.ToString().Trim();
+          stRotation = cells[5].Value.ToString().Trim();
 
 
         // Text that does not parse becomes 0 without any error.
@@ -246,12 +246,12 @@ namespace VDrawHelper {
         double pLineRadius;
         double.TryParse(stPLineRadius, out pLineRadius);
 
-        double pBreak;
-        double.TryParse(stBreak, out pBreak);
-        double pBreakX;
-        double.TryParse(stBreakX, out pBreakX);
-        double pBreakY;
-        double.TryParse(stBreakY, out pBreakY);
+        double locX;
+        double.TryParse(stLocX, out locX);
+        double locY;
+        double.TryParse(stLocY, out locY);
+        double rotation;
+        double.TryParse(stRotation, out rotation);
 
         vdLine breakLine = null;
         // The break line exists only when smallerDia exceeds the radius. It drops from
@@ -290,8 +290,8 @@ namespace VDrawHelper {
         polylineList.Add(pLineLeftLine);
 
         // Cells 6 to 9 go to convertToPLine.
-        List<Cell> tmpCells = cells.GetRange(6, 4);
-        convertToPLine(polylineList, pBreakY, pBreak, pBreakX, tmpCells);
+        List<Cell> orderCells = cells.GetRange(6, 4);
+        convertToPLine(polylineList, rotation, locX, locY, orderCells);
       }
       catch (Exception exc) {
         // Any exception is logged and nothing is drawn for the row.
@@ -300,7 +300,7 @@ namespace VDrawHelper {
     }
     /// <summary>
     /// Outlines an L profile. The row must have exactly 12 cells: 0 to 4 are sizes, 5 to 7 are the
-    /// break settings, and 8 to 11 go to convertToPLine.
+    /// placement (X, Y, rotation), and 8 to 11 go to convertToPLine.
     /// </summary>
     private void DrawLShaped(List<Cell> cells) {
       try {
@@ -315,15 +315,15 @@ namespace VDrawHelper {
         string stOutsideDia = cells[2].Value.ToString();
         string stHeight = cells[3].Value.ToString();
         string stWidth = cells[4].Value.ToString();
-        string stBreak = "0";
+        string stLocX = "0";
         if (cells[5].Value != null)
-          stBreak = cells[5].Value.ToString().Trim();
-        string stBreakX = "0";
+          stLocX = cells[5].Value.ToString().Trim();
+        string stLocY = "0";
         if (cells[6].Value != null)
-          stBreakX = cells[6].Value.ToString().Trim();
-        string stBreakY = "0";
+          stLocY = cells[6].Value.ToString().Trim();
+        string stRotation = "0";
         if (cells[7].Value != null)
-          stBreakY = cells[7].Value.ToString().Trim();
+          stRotation = cells[7].Value.ToString().Trim();
 
 
         double smallerDia;
@@ -337,12 +337,12 @@ namespace VDrawHelper {
         double width;
         double.TryParse(stWidth, out width);
 
-        double pBreak;
-        double.TryParse(stBreak, out pBreak);
-        double pBreakX;
-        double.TryParse(stBreakX, out pBreakX);
-        double pBreakY;
-        double.TryParse(stBreakY, out pBreakY);
+        double locX;
+        double.TryParse(stLocX, out locX);
+        double locY;
+        double.TryParse(stLocY, out locY);
+        double rotation;
+        double.TryParse(stRotation, out rotation);
 
         vdLine breakLine = null;
         if (epsilon.Greater(smallerDia, height)) {
@@ -436,8 +436,8 @@ namespace VDrawHelper {
           polylineList.Add(hLine4);
         }
 
-        List<Cell> tmpCells = cells.GetRange(8, 4);
-        convertToPLine(polylineList, pBreakY, pBreak, pBreakX, tmpCells);
+        List<Cell> orderCells = cells.GetRange(8, 4);
+        convertToPLine(polylineList, rotation, locX, locY, orderCells);
       }
       catch (Exception exc) {
         new ErrorLogger(exc);
@@ -445,7 +445,7 @@ namespace VDrawHelper {
     }
     /// <summary>
     /// Outlines a C profile that is symmetric about y = dia/2. The row must have exactly 13 cells.
-    /// The first six sizes must be filled or nothing is drawn, cells 6 to 8 are the break settings,
+    /// The first six sizes must be filled or nothing is drawn, cells 6 to 8 are X, Y and rotation,
     /// and cells 9 to 12 go to convertToPLine.
     /// </summary>
     private void DrawCShaped(List<Cell> cells) {
@@ -478,15 +478,15 @@ namespace VDrawHelper {
         string stHoleDia = cells[3].Value.ToString();
         string stHeight = cells[4].Value.ToString();
         string stWidth = cells[5].Value.ToString();
-        string stBreak = "0";
+        string stLocX = "0";
         if (cells[6].Value != null)
-          stBreak = cells[6].Value.ToString().Trim();
-        string stBreakX = "0";
+          stLocX = cells[6].Value.ToString().Trim();
+        string stLocY = "0";
         if (cells[7].Value != null)
-          stBreakX = cells[7].Value.ToString().Trim();
-        string stBreakY = "0";
+          stLocY = cells[7].Value.ToString().Trim();
+        string stRotation = "0";
         if (cells[8].Value != null)
-          stBreakY = cells[8].Value.ToString().Trim();
+          stRotation = cells[8].Value.ToString().Trim();
 
 
         double dia;
@@ -502,12 +502,12 @@ namespace VDrawHelper {
         double width;
         double.TryParse(stWidth, out width);
 
-        double pBreak;
-        double.TryParse(stBreak, out pBreak);
-        double pBreakX;
-        double.TryParse(stBreakX, out pBreakX);
-        double pBreakY;
-        double.TryParse(stBreakY, out pBreakY);
+        double locX;
+        double.TryParse(stLocX, out locX);
+        double locY;
+        double.TryParse(stLocY, out locY);
+        double rotation;
+        double.TryParse(stRotation, out rotation);
 
         // The outer left wall runs between the two corner arcs. For example, dia 100 and height 10
         // give a wall from y=90 to y=10.
@@ -602,8 +602,8 @@ namespace VDrawHelper {
         // The figures are listed in path order, running counter-clockwise from the left wall
         // around to the top-left corner arc.
         List<vdFigure> polylineList = new List<vdFigure>() { line1, arc1, line2, line3, line4, arc2, line5, arc3, line6, line7, line8, arc4 };
-        List<Cell> tmpCells = new List<Cell>() { cells[9], cells[10], cells[11], cells[12] };
-        convertToPLine(polylineList, pBreakY, pBreak, pBreakX, tmpCells);
+        List<Cell> orderCells = new List<Cell>() { cells[9], cells[10], cells[11], cells[12] };
+        convertToPLine(polylineList, rotation, locX, locY, orderCells);
 
       }
       catch (Exception exc) {
