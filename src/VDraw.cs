@@ -144,7 +144,7 @@ namespace VDrawHelper
             {
                 // Exceptions are logged and swallowed, so a failed profile leaves nothing drawn
                 // and the caller is not told.
-                var x = new ErrorLogger(exception);
+                new ErrorLogger(exception);
             }
         }
 
@@ -385,7 +385,7 @@ namespace VDrawHelper
             }
             catch (Exception exception)
             {
-                var x = new ErrorLogger(exception);
+                new ErrorLogger(exception);
             }
         }
 
@@ -531,7 +531,7 @@ namespace VDrawHelper
             }
             catch (Exception exception)
             {
-                var x = new ErrorLogger(exception);
+                new ErrorLogger(exception);
             }
         }
     }
