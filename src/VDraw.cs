@@ -201,7 +201,7 @@ namespace VDrawHelper
                 string ss = cells[2].Value.ToString(); //  @"40.8";        3                                                     |
                 string sr = cells[3].Value.ToString(); //  @"7";           4                                                     |
                 string sR = cells[4].Value.ToString(); //  @"7";           5                                                     |
-                string SC = cells[5].Value.ToString(); //  @"12.7";        6                                                     | --> Top most Cell
+                string sC = cells[5].Value.ToString(); //  @"12.7";        6                                                     | --> Top most Cell
                 string sOH = cells[6].Value.ToString(); // @"17.8";        7                                                     |
                 string sOb = cells[7].Value.ToString(); // @"14.4";        8
                 string st = "0";
@@ -231,7 +231,7 @@ namespace VDrawHelper
                 double R;
                 double.TryParse(sR, out R);
                 double C;
-                double.TryParse(SC, out C);
+                double.TryParse(sC, out C);
                 double OH;
                 double.TryParse(sOH, out OH);
                 double Ob;
@@ -415,7 +415,7 @@ namespace VDrawHelper
 
                 string sR = cells[3].Value.ToString(); //@"7"         4
                 string sr = cells[4].Value.ToString(); //@"12.7"      5
-                string SC = cells[5].Value.ToString(); //@"20"        6
+                string sC = cells[5].Value.ToString(); //@"20"        6
                 string so = cells[6].Value.ToString(); //@"20"        7
 
                 string st = "0";
@@ -447,7 +447,7 @@ namespace VDrawHelper
                 double r;
                 double.TryParse(sr, out r);
                 double C;
-                double.TryParse(SC, out C);
+                double.TryParse(sC, out C);
                 double o;
                 double.TryParse(so, out o);
                 double t;
