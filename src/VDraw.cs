@@ -40,22 +40,22 @@ namespace VDrawHelper
                 string sR = cells[3].Value.ToString();  // @"037.5";   4
                 // Optional cells default to "0", so an empty cell turns off that feature instead
                 // of aborting the drawing.
-                string sT = "0";
+                string sLocX = "0";
                 if (cells[4].Value != null)
                 {
-                    sT = cells[4].Value.ToString().Trim();  // @"15";      5                                                 BraceWidth
+                    sLocX = cells[4].Value.ToString().Trim();  // @"15";      5                                                 BraceWidth
                 }
 
-                string sL = "0";
+                string sLocY = "0";
                 if (cells[5].Value != null)
                 {
-                    sL = cells[5].Value.ToString().Trim();  // @"46";      6                                                 L
+                    sLocY = cells[5].Value.ToString().Trim();  // @"46";      6                                                 L
                 }
 
-                string sA = "0";
+                string sRotation = "0";
                 if (cells[6].Value != null)
                 {
-                    sA = cells[6].Value.ToString().Trim();  // "@15";      7                                                 Lip
+                    sRotation = cells[6].Value.ToString().Trim();  // "@15";      7                                                 Lip
 
                 }
 
@@ -70,12 +70,12 @@ namespace VDrawHelper
                 double.TryParse(sC, out C);
                 double R;
                 double.TryParse(sR, out R);
-                double t;
-                double.TryParse(sT, out t);
-                double L;
-                double.TryParse(sL, out L);
-                double a;
-                double.TryParse(sA, out a);
+                double locX;
+                double.TryParse(sLocX, out locX);
+                double locY;
+                double.TryParse(sLocY, out locY);
+                double rotation;
+                double.TryParse(sRotation, out rotation);
 
                 //                   y
                 //                   ^
@@ -136,9 +136,9 @@ namespace VDrawHelper
                 // GetRange(7, 4) relies on the count check above; it takes cells 7 to 10.
                 List<Cell> leftCells = cells.GetRange(7, 4);
 
-                // The argument order is lip, brace width and then L, matching the later parameters
+                // The argument order is rotation, X and then Y, matching the later parameters
                 // of convertToPLine. This differs from the order the cells are read in.
-                this.convertToPLine(figures, a, t, L, leftCells);
+                this.convertToPLine(figures, rotation, locX, locY, leftCells);
             }
             catch (Exception exception)
             {
@@ -204,20 +204,20 @@ namespace VDrawHelper
                 string sC = cells[5].Value.ToString(); //  @"12.7";        6                                                     | --> Top most Cell
                 string sOH = cells[6].Value.ToString(); // @"17.8";        7                                                     |
                 string sOb = cells[7].Value.ToString(); // @"14.4";        8
-                string st = "0";
+                string sLocX = "0";
                 if (cells[8].Value != null)
                 {
-                    st = cells[8].Value.ToString().Trim();    // @"1.5";         9                                       BW
+                    sLocX = cells[8].Value.ToString().Trim();    // @"1.5";         9                                       BW
                 }
-                string sl = "0";
+                string sLocY = "0";
                 if (cells[9].Value != null)
                 {
-                    sl = cells[9].Value.ToString().Trim();    // @"3.5";         10                                      E (required for Omega Shaped)
+                    sLocY = cells[9].Value.ToString().Trim();    // @"3.5";         10                                      E (required for Omega Shaped)
                 }
-                string sa = "0";
+                string sRotation = "0";
                 if (cells[10].Value != null)
                 {
-                    sa = cells[10].Value.ToString().Trim();    // @"5";           11                                      Lip
+                    sRotation = cells[10].Value.ToString().Trim();    // @"5";           11                                      Lip
                 }
 
                 double H;
@@ -236,12 +236,12 @@ namespace VDrawHelper
                 double.TryParse(sOH, out OH);
                 double Ob;
                 double.TryParse(sOb, out Ob);
-                double t;
-                double.TryParse(st, out t);
-                double l;
-                double.TryParse(sl, out l);
-                double a;
-                double.TryParse(sa, out a);
+                double locX;
+                double.TryParse(sLocX, out locX);
+                double locY;
+                double.TryParse(sLocY, out locY);
+                double rotation;
+                double.TryParse(sRotation, out rotation);
 
                 // Every coordinate is offset by b - C, so the base and the web ends meet. With the
                 // sample b = 50.8, C = 12.7 and OH = 17.8, l1 ends at y = 55.9, which is where
@@ -381,7 +381,7 @@ namespace VDrawHelper
                 // GetRange(11, 4).
                 List<Cell> leftCells = new List<Cell> { cells[11], cells[12], cells[13], cells[14] };
 
-                this.convertToPLine(figures, a, t, l, leftCells);
+                this.convertToPLine(figures, rotation, locX, locY, leftCells);
             }
             catch (Exception exception)
             {
@@ -418,22 +418,22 @@ namespace VDrawHelper
                 string sC = cells[5].Value.ToString(); //@"20"        6
                 string so = cells[6].Value.ToString(); //@"20"        7
 
-                string st = "0";
+                string sLocX = "0";
                 if (cells[7].Value != null)
                 {
-                    st = cells[7].Value.ToString().Trim(); //@"1.5"   8  BraceWidth
+                    sLocX = cells[7].Value.ToString().Trim(); //@"1.5"   8  BraceWidth
                 }
 
-                string sl = "0";
+                string sLocY = "0";
                 if (cells[8].Value != null)
                 {
-                    sl = cells[8].Value.ToString().Trim();  //@"3.5"   9  TopBraceExtension
+                    sLocY = cells[8].Value.ToString().Trim();  //@"3.5"   9  TopBraceExtension
                 }
 
-                string sa = "0";
+                string sRotation = "0";
                 if (cells[9].Value != null)
                 {
-                    sa = cells[9].Value.ToString().Trim();  //@"5"     10  LipLength
+                    sRotation = cells[9].Value.ToString().Trim();  //@"5"     10  LipLength
                 }
 
                 double H;
@@ -450,12 +450,12 @@ namespace VDrawHelper
                 double.TryParse(sC, out C);
                 double o;
                 double.TryParse(so, out o);
-                double t;
-                double.TryParse(st, out t);
-                double l;
-                double.TryParse(sl, out l);
-                double a;
-                double.TryParse(sa, out a);
+                double locX;
+                double.TryParse(sLocX, out locX);
+                double locY;
+                double.TryParse(sLocY, out locY);
+                double rotation;
+                double.TryParse(sRotation, out rotation);
 
                 // The profile starts at the top lip end (r, H+h+s) and descends to the bottom at
                 // (R, 0). With the sample H = 275.2, h = 50.8 and s = 39.8, the top is at y =
@@ -527,7 +527,7 @@ namespace VDrawHelper
                 // they exist.
                 List<Cell> rightCells = cells.GetRange(10, 4);
 
-                this.convertToPLine(figures, a, t, l, rightCells);
+                this.convertToPLine(figures, rotation, locX, locY, rightCells);
             }
             catch (Exception exception)
             {
