@@ -500,24 +500,24 @@ namespace VDrawHelper
                     }
                     Color colHatchColorField = cells[2].BackColor;
                     Color colHatchBkColorField = cells[3].BackColor;
-                    double dHathAngleField = 0.0;
-                    double dHathScaleField = 1.0;
+                    double dHatchAngleField = 0.0;
+                    double dHatchScaleField = 1.0;
                     bool boolDrawBoundaryField = false;
 
-                    double dHathAngle;
-                    if (cells[4].Value != null && double.TryParse(cells[4].Value.ToString(), out dHathAngle))
+                    double dHatchAngle;
+                    if (cells[4].Value != null && double.TryParse(cells[4].Value.ToString(), out dHatchAngle))
                     {
-                        dHathAngleField = dHathAngle;
+                        dHatchAngleField = dHatchAngle;
                     }
 
                     // The angle is read in degrees and stored in radians; an empty or unparsable
                     // cell gives 0.
-                    dHathAngleField = Globals.DegreesToRadians(dHathAngleField);
+                    dHatchAngleField = Globals.DegreesToRadians(dHatchAngleField);
 
-                    double dHathScale;
-                    if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString(), out dHathScale))
+                    double dHatchScale;
+                    if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString(), out dHatchScale))
                     {
-                        dHathScaleField = dHathScale;
+                        dHatchScaleField = dHatchScale;
                     }
 
                     int intDrawBoundaryField;
@@ -599,8 +599,8 @@ namespace VDrawHelper
                         }
 
                         hatchProperties.DrawBoundary = boolDrawBoundaryField;
-                        hatchProperties.HatchAngle = dHathAngleField;
-                        hatchProperties.HatchScale = dHathScaleField;
+                        hatchProperties.HatchAngle = dHatchAngleField;
+                        hatchProperties.HatchScale = dHatchScaleField;
 
                         // A color whose Name is "0" leaves that property at its hatch default.
                         if (colHatchBkColorField.Name != "0")
