@@ -290,8 +290,8 @@ namespace VDrawHelper {
         polylineList.Add(pLineLeftLine);
 
         // Cells 6 to 9 go to convertToPLine.
-        List<Cell> orderCells = cells.GetRange(6, 4);
-        convertToPLine(polylineList, rotation, locX, locY, orderCells);
+        List<Cell> styleCells = cells.GetRange(6, 4);
+        convertToPLine(polylineList, rotation, locX, locY, styleCells);
       }
       catch (Exception exc) {
         // Any exception is logged and nothing is drawn for the row.
@@ -436,8 +436,8 @@ namespace VDrawHelper {
           polylineList.Add(hLine4);
         }
 
-        List<Cell> orderCells = cells.GetRange(8, 4);
-        convertToPLine(polylineList, rotation, locX, locY, orderCells);
+        List<Cell> styleCells = cells.GetRange(8, 4);
+        convertToPLine(polylineList, rotation, locX, locY, styleCells);
       }
       catch (Exception exc) {
         new ErrorLogger(exc);
@@ -602,8 +602,8 @@ namespace VDrawHelper {
         // The figures are listed in path order, running counter-clockwise from the left wall
         // around to the top-left corner arc.
         List<vdFigure> polylineList = new List<vdFigure>() { line1, arc1, line2, line3, line4, arc2, line5, arc3, line6, line7, line8, arc4 };
-        List<Cell> orderCells = new List<Cell>() { cells[9], cells[10], cells[11], cells[12] };
-        convertToPLine(polylineList, rotation, locX, locY, orderCells);
+        List<Cell> styleCells = new List<Cell>() { cells[9], cells[10], cells[11], cells[12] };
+        convertToPLine(polylineList, rotation, locX, locY, styleCells);
 
       }
       catch (Exception exc) {

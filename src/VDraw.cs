@@ -43,19 +43,19 @@ namespace VDrawHelper
                 string sLocX = "0";
                 if (cells[4].Value != null)
                 {
-                    sLocX = cells[4].Value.ToString().Trim();  // @"15";      5                                                 BraceWidth
+                    sLocX = cells[4].Value.ToString().Trim();  // @"15";      5                                                 X
                 }
 
                 string sLocY = "0";
                 if (cells[5].Value != null)
                 {
-                    sLocY = cells[5].Value.ToString().Trim();  // @"46";      6                                                 L
+                    sLocY = cells[5].Value.ToString().Trim();  // @"46";      6                                                 Y
                 }
 
                 string sRotation = "0";
                 if (cells[6].Value != null)
                 {
-                    sRotation = cells[6].Value.ToString().Trim();  // "@15";      7                                                 Lip
+                    sRotation = cells[6].Value.ToString().Trim();  // "@15";      7                                                 Rotation
 
                 }
 
@@ -207,17 +207,17 @@ namespace VDrawHelper
                 string sLocX = "0";
                 if (cells[8].Value != null)
                 {
-                    sLocX = cells[8].Value.ToString().Trim();    // @"1.5";         9                                       BW
+                    sLocX = cells[8].Value.ToString().Trim();    // @"1.5";         9                                       X
                 }
                 string sLocY = "0";
                 if (cells[9].Value != null)
                 {
-                    sLocY = cells[9].Value.ToString().Trim();    // @"3.5";         10                                      E (required for Omega Shaped)
+                    sLocY = cells[9].Value.ToString().Trim();    // @"3.5";         10                                      Y
                 }
                 string sRotation = "0";
                 if (cells[10].Value != null)
                 {
-                    sRotation = cells[10].Value.ToString().Trim();    // @"5";           11                                      Lip
+                    sRotation = cells[10].Value.ToString().Trim();    // @"5";           11                                      Rotation
                 }
 
                 double H;
@@ -421,19 +421,19 @@ namespace VDrawHelper
                 string sLocX = "0";
                 if (cells[7].Value != null)
                 {
-                    sLocX = cells[7].Value.ToString().Trim(); //@"1.5"   8  BraceWidth
+                    sLocX = cells[7].Value.ToString().Trim(); //@"1.5"   8  X
                 }
 
                 string sLocY = "0";
                 if (cells[8].Value != null)
                 {
-                    sLocY = cells[8].Value.ToString().Trim();  //@"3.5"   9  TopBraceExtension
+                    sLocY = cells[8].Value.ToString().Trim();  //@"3.5"   9  Y
                 }
 
                 string sRotation = "0";
                 if (cells[9].Value != null)
                 {
-                    sRotation = cells[9].Value.ToString().Trim();  //@"5"     10  LipLength
+                    sRotation = cells[9].Value.ToString().Trim();  //@"5"     10  Rotation
                 }
 
                 double H;
