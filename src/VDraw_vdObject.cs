@@ -53,23 +53,23 @@ namespace VDrawHelper
 					vdDimension.ArrowBlock2 = arrowBlock;
 					vdDimension.ArrowBlock = arrowBlock;
 				}
-				string s = cells[1].Value.ToString().Trim();
-				string s2 = cells[2].Value.ToString().Trim();
-				string s3 = cells[3].Value.ToString().Trim();
-				string s4 = cells[4].Value.ToString().Trim();
-				string s5 = cells[5].Value.ToString().Trim();
-				string s6 = cells[6].Value.ToString().Trim();
-				double.TryParse(s, out var result);
-				double.TryParse(s2, out var result2);
-				double.TryParse(s3, out var result3);
-				double.TryParse(s4, out var result4);
-				gPoint defPoint = new gPoint(result, result2);
-				gPoint defPoint2 = new gPoint(result3, result4);
+				string stX1 = cells[1].Value.ToString().Trim();
+				string stY1 = cells[2].Value.ToString().Trim();
+				string stX2 = cells[3].Value.ToString().Trim();
+				string stY2 = cells[4].Value.ToString().Trim();
+				string stLineX = cells[5].Value.ToString().Trim();
+				string stLineY = cells[6].Value.ToString().Trim();
+				double.TryParse(stX1, out var x1);
+				double.TryParse(stY1, out var y1);
+				double.TryParse(stX2, out var x2);
+				double.TryParse(stY2, out var y2);
+				gPoint defPoint = new gPoint(x1, y1);
+				gPoint defPoint2 = new gPoint(x2, y2);
 				vdDimension.DefPoint1 = defPoint;
 				vdDimension.DefPoint2 = defPoint2;
-				double.TryParse(s5, out var result5);
-				double.TryParse(s6, out var result6);
-				gPoint linePosition = new gPoint(result5, result6);
+				double.TryParse(stLineX, out var lineX);
+				double.TryParse(stLineY, out var lineY);
+				gPoint linePosition = new gPoint(lineX, lineY);
 				vdDimension.LinePosition = linePosition;
 				string text = "";
 				if (cells[7].Value != null)
@@ -94,10 +94,10 @@ namespace VDrawHelper
 				// rotation, precision and the other style fields.
 				string stDimSetting = cells[8].Value.ToString().Trim();
 				setDimSetting(stDimSetting, stTextPosX, stTextPosY, ref vdDimension);
-				Color c = cells[12].BackColor;
-				Color c2 = cells[13].BackColor;
-				updateTextColor(vdDimension, c);
-				assignColor(vdDimension, c2);
+				Color textColor = cells[12].BackColor;
+				Color figureColor = cells[13].BackColor;
+				updateTextColor(vdDimension, textColor);
+				assignColor(vdDimension, figureColor);
 				// Trailing zeros are removed from the measured value, so with precision 3 the
 				// value 2.500 shows as 2.5.
 				vdDimension.DimZin = LUnits.LZeroSuppression.SuppressTrailingZeros;
@@ -105,17 +105,17 @@ namespace VDrawHelper
 				// row, as the leader and block lookups do with "Object Row".
 				updateRowTag(vdDimension, cells[0].Row.Index);
 				vdDimension.Update();
-				string s7 = "";
+				string stBlockRow = "";
 				if (cells[11].Value != null)
 				{
-					s7 = cells[11].Value.ToString().Trim();
+					stBlockRow = cells[11].Value.ToString().Trim();
 				}
-				if (int.TryParse(s7, out var result7))
+				if (int.TryParse(stBlockRow, out var blockRow))
 				{
 					// The block row is entered one-based; after the decrement it matches the
 					// zero-based row index stored in the "Object Row" tag.
-					result7--;
-					vdInsert vdInsert = getVdInsert(getEntities(), "Object Row", result7);
+					blockRow--;
+					vdInsert vdInsert = getVdInsert(getEntities(), "Object Row", blockRow);
 					if (vdInsert != null)
 					{
 						// When the target insert exists, a copy goes into its block and the
@@ -169,33 +169,33 @@ namespace VDrawHelper
 					vdDimension.ArrowBlock2 = arrowBlock;
 					vdDimension.ArrowBlock = arrowBlock;
 				}
-				string s = cells[1].Value.ToString().Trim();
-				string s2 = cells[2].Value.ToString().Trim();
-				string s3 = cells[3].Value.ToString().Trim();
-				string s4 = cells[4].Value.ToString().Trim();
-				string s5 = cells[5].Value.ToString().Trim();
-				string s6 = cells[6].Value.ToString().Trim();
-				string s7 = cells[7].Value.ToString().Trim();
-				string s8 = cells[8].Value.ToString().Trim();
-				double.TryParse(s, out var result);
-				double.TryParse(s2, out var result2);
-				double.TryParse(s3, out var result3);
-				double.TryParse(s4, out var result4);
-				double.TryParse(s5, out var result5);
-				double.TryParse(s6, out var result6);
-				gPoint defPoint = new gPoint(result, result2);
-				gPoint defPoint2 = new gPoint(result3, result4);
+				string stX1 = cells[1].Value.ToString().Trim();
+				string stY1 = cells[2].Value.ToString().Trim();
+				string stX2 = cells[3].Value.ToString().Trim();
+				string stY2 = cells[4].Value.ToString().Trim();
+				string stX4 = cells[5].Value.ToString().Trim();
+				string stY4 = cells[6].Value.ToString().Trim();
+				string stLineX = cells[7].Value.ToString().Trim();
+				string stLineY = cells[8].Value.ToString().Trim();
+				double.TryParse(stX1, out var x1);
+				double.TryParse(stY1, out var y1);
+				double.TryParse(stX2, out var x2);
+				double.TryParse(stY2, out var y2);
+				double.TryParse(stX4, out var x4);
+				double.TryParse(stY4, out var y4);
+				gPoint defPoint = new gPoint(x1, y1);
+				gPoint defPoint2 = new gPoint(x2, y2);
 				vdDimension.DefPoint1 = defPoint;
 				vdDimension.DefPoint2 = defPoint2;
 				// Both the second and third definition points get the same point, so the angle is
 				// measured from a single vertex taken from columns 3 and 4; column 5 and 6 give
 				// the fourth point.
 				vdDimension.DefPoint3 = defPoint2;
-				gPoint defPoint3 = new gPoint(result5, result6);
-				vdDimension.DefPoint4 = defPoint3;
-				double.TryParse(s7, out var result7);
-				double.TryParse(s8, out var result8);
-				gPoint linePosition = new gPoint(result7, result8);
+				gPoint defPoint4 = new gPoint(x4, y4);
+				vdDimension.DefPoint4 = defPoint4;
+				double.TryParse(stLineX, out var lineX);
+				double.TryParse(stLineY, out var lineY);
+				gPoint linePosition = new gPoint(lineX, lineY);
 				vdDimension.LinePosition = linePosition;
 				string text = "";
 				if (cells[9].Value != null)
@@ -218,24 +218,24 @@ namespace VDrawHelper
 				}
 				string stDimSetting = cells[10].Value.ToString().Trim();
 				setDimSetting(stDimSetting, stTextPosX, stTextPosY, ref vdDimension);
-				Color c = cells[14].BackColor;
-				Color c2 = cells[15].BackColor;
-				updateTextColor(vdDimension, c);
-				assignColor(vdDimension, c2);
+				Color textColor = cells[14].BackColor;
+				Color figureColor = cells[15].BackColor;
+				updateTextColor(vdDimension, textColor);
+				assignColor(vdDimension, figureColor);
 				vdDimension.DimZin = LUnits.LZeroSuppression.SuppressTrailingZeros;
 				updateRowTag(vdDimension, cells[0].Row.Index);
 				vdDimension.Update();
-				string s9 = "";
+				string stBlockRow = "";
 				if (cells[13].Value != null)
 				{
-					s9 = cells[13].Value.ToString().Trim();
+					stBlockRow = cells[13].Value.ToString().Trim();
 				}
-				if (int.TryParse(s9, out var result9))
+				if (int.TryParse(stBlockRow, out var blockRow))
 				{
 					// As with linear dimensions, the one-based row becomes the zero-based index
 					// held in the "Object Row" tag.
-					result9--;
-					vdInsert vdInsert = getVdInsert(getEntities(), "Object Row", result9);
+					blockRow--;
+					vdInsert vdInsert = getVdInsert(getEntities(), "Object Row", blockRow);
 					if (vdInsert != null)
 					{
 						vdDimension vdDimension2 = vdDimension.Clone(_vdDoc) as vdDimension;
@@ -274,51 +274,51 @@ namespace VDrawHelper
 				switch (i)
 				{
 				case 0:
-					if (double.TryParse(text, out var result2))
+					if (double.TryParse(text, out var rotation))
 					{
-						vdim.Rotation = Globals.DegreesToRadians(result2);
+						vdim.Rotation = Globals.DegreesToRadians(rotation);
 					}
 					break;
 				case 1:
-					if (short.TryParse(text, out var result3))
+					if (short.TryParse(text, out var precision))
 					{
-						vdim.DecimalPrecision = result3;
+						vdim.DecimalPrecision = precision;
 					}
 					break;
 				case 2:
-					if (text != "A" && double.TryParse(text, out var result7))
+					if (text != "A" && double.TryParse(text, out var textHeight))
 					{
-						vdim.TextHeight = result7;
+						vdim.TextHeight = textHeight;
 					}
 					break;
 				case 3:
-					if (text != "A" && double.TryParse(text, out var result6))
+					if (text != "A" && double.TryParse(text, out var arrowSize))
 					{
-						vdim.ArrowSize = result6;
+						vdim.ArrowSize = arrowSize;
 					}
 					break;
 				case 4:
-					if (text != "A" && double.TryParse(text, out var result5))
+					if (text != "A" && double.TryParse(text, out var textDist))
 					{
-						vdim.TextDist = result5;
+						vdim.TextDist = textDist;
 					}
 					break;
 				case 5:
-					if (text != "A" && double.TryParse(text, out var result4))
+					if (text != "A" && double.TryParse(text, out var extLineDist1))
 					{
-						vdim.ExtLineDist1 = result4;
+						vdim.ExtLineDist1 = extLineDist1;
 					}
 					break;
 				case 6:
-					if (text != "A" && double.TryParse(text, out var result8))
+					if (text != "A" && double.TryParse(text, out var extLineDist2))
 					{
-						vdim.ExtLineDist2 = result8;
+						vdim.ExtLineDist2 = extLineDist2;
 					}
 					break;
 				case 7:
-					if (int.TryParse(text, out var result9))
+					if (int.TryParse(text, out var verJust))
 					{
-						switch (result9)
+						switch (verJust)
 						{
 						case 0:
 							vdim.TextVerJust = VdConstDimTextVerJust.vdDimTextVerCentered;
@@ -330,9 +330,9 @@ namespace VDrawHelper
 					}
 					break;
 				case 8:
-					if (int.TryParse(text, out var result12))
+					if (int.TryParse(text, out var horRotation))
 					{
-						switch (result12)
+						switch (horRotation)
 						{
 						case 0:
 							vdim.TextHorRotation = VdConstDimTextHorRot.vdDimTextHorAligned;
@@ -344,9 +344,9 @@ namespace VDrawHelper
 					}
 					break;
 				case 9:
-					if (int.TryParse(text, out var result13))
+					if (int.TryParse(text, out var textMovement))
 					{
-						switch (result13)
+						switch (textMovement)
 						{
 						case 0:
 							vdim.TextMovement = VdConstDimTextMovement.vdDimLineAndText;
@@ -363,16 +363,16 @@ namespace VDrawHelper
 				case 10:
 					// The text position is used only when the flag is 1 and both coordinates
 					// parse; otherwise the library places the text.
-					if (int.TryParse(text, out var result) && result == 1 && stTextPosX != "" && stTextPosY != "" && double.TryParse(stTextPosX, out var result10) && double.TryParse(stTextPosY, out var result11))
+					if (int.TryParse(text, out var customTextPos) && customTextPos == 1 && stTextPosX != "" && stTextPosY != "" && double.TryParse(stTextPosX, out var textPosX) && double.TryParse(stTextPosY, out var textPosY))
 					{
-						gPoint textPosition = new gPoint(result10, result11);
+						gPoint textPosition = new gPoint(textPosX, textPosY);
 						vdim.TextPosition = textPosition;
 					}
 					break;
 				case 11:
-					if (int.TryParse(text, out var result14))
+					if (int.TryParse(text, out var hidden))
 					{
-						switch (result14)
+						switch (hidden)
 						{
 						case 1:
 							vdim.visibility = vdFigure.VisibilityEnum.Invisible;
@@ -384,9 +384,9 @@ namespace VDrawHelper
 					}
 					break;
 				case 12:
-					if (int.TryParse(text, out var result15))
+					if (int.TryParse(text, out var hideExtLines))
 					{
-						switch (result15)
+						switch (hideExtLines)
 						{
 						case 1:
 							vdim.ExtLineVisible = false;
