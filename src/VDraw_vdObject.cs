@@ -431,21 +431,21 @@ namespace VDrawHelper
 				vdText.SetUnRegisterDocument(_vdDoc);
 				vdText.setDocumentDefaults();
 				vdText.Style = activeTextStyle;
-				string s = cells[0].Value.ToString().Trim();
-				string s2 = cells[1].Value.ToString().Trim();
-				double.TryParse(s, out var result);
-				double.TryParse(s2, out var result2);
-				vdText.InsertionPoint = new gPoint(result, result2);
+				string stX = cells[0].Value.ToString().Trim();
+				string stY = cells[1].Value.ToString().Trim();
+				double.TryParse(stX, out var x);
+				double.TryParse(stY, out var y);
+				vdText.InsertionPoint = new gPoint(x, y);
 				// Height starts from the active text style, so a blank or unparsable column 2
 				// keeps the style height.
 				vdText.Height = activeTextStyle.Height;
-				if (cells[2].Value != null && double.TryParse(cells[2].Value.ToString().Trim(), out var result3))
+				if (cells[2].Value != null && double.TryParse(cells[2].Value.ToString().Trim(), out var height))
 				{
-					vdText.Height = result3;
+					vdText.Height = height;
 				}
-				if (cells[3].Value != null && int.TryParse(cells[3].Value.ToString().Trim(), out var result4))
+				if (cells[3].Value != null && int.TryParse(cells[3].Value.ToString().Trim(), out var horJust))
 				{
-					switch (result4)
+					switch (horJust)
 					{
 					case 0:
 						vdText.HorJustify = VdConstHorJust.vdTextLeft;
@@ -464,9 +464,9 @@ namespace VDrawHelper
 						break;
 					}
 				}
-				if (cells[4].Value != null && int.TryParse(cells[4].Value.ToString().Trim(), out var result5))
+				if (cells[4].Value != null && int.TryParse(cells[4].Value.ToString().Trim(), out var verJust))
 				{
-					switch (result5)
+					switch (verJust)
 					{
 					case 0:
 						vdText.VerJustify = VdConstVerJust.vdTextBase;
@@ -482,17 +482,17 @@ namespace VDrawHelper
 						break;
 					}
 				}
-				if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString().Trim(), out var result6))
+				if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString().Trim(), out var rotation))
 				{
-					vdText.Rotation = Globals.DegreesToRadians(result6);
+					vdText.Rotation = Globals.DegreesToRadians(rotation);
 				}
-				if (cells[6].Value != null && double.TryParse(cells[6].Value.ToString().Trim(), out var result7))
+				if (cells[6].Value != null && double.TryParse(cells[6].Value.ToString().Trim(), out var widthFactor))
 				{
-					vdText.WidthFactor = result7;
+					vdText.WidthFactor = widthFactor;
 				}
-				if (cells[7].Value != null && int.TryParse(cells[7].Value.ToString().Trim(), out var result8))
+				if (cells[7].Value != null && int.TryParse(cells[7].Value.ToString().Trim(), out var bold))
 				{
-					switch (result8)
+					switch (bold)
 					{
 					case 0:
 						vdText.Bold = false;
@@ -502,9 +502,9 @@ namespace VDrawHelper
 						break;
 					}
 				}
-				if (cells[8].Value != null && int.TryParse(cells[8].Value.ToString().Trim(), out var result9))
+				if (cells[8].Value != null && int.TryParse(cells[8].Value.ToString().Trim(), out var underline))
 				{
-					switch (result9)
+					switch (underline)
 					{
 					case 0:
 						vdText.TextLine = grTextStyleExtra.TextLineFlags.None;
@@ -514,8 +514,8 @@ namespace VDrawHelper
 						break;
 					}
 				}
-				Color c = cells[9].BackColor;
-				assignColor(vdText, c);
+				Color textColor = cells[9].BackColor;
+				assignColor(vdText, textColor);
 				string text = "";
 				if (cells[10].Value != null)
 				{
@@ -561,19 +561,19 @@ namespace VDrawHelper
 				vdMText.SetUnRegisterDocument(_vdDoc);
 				vdMText.setDocumentDefaults();
 				vdMText.Style = activeTextStyle;
-				string s = cells[0].Value.ToString().Trim();
-				string s2 = cells[1].Value.ToString().Trim();
-				double.TryParse(s, out var result);
-				double.TryParse(s2, out var result2);
-				vdMText.InsertionPoint = new gPoint(result, result2);
+				string stX = cells[0].Value.ToString().Trim();
+				string stY = cells[1].Value.ToString().Trim();
+				double.TryParse(stX, out var x);
+				double.TryParse(stY, out var y);
+				vdMText.InsertionPoint = new gPoint(x, y);
 				vdMText.Height = activeTextStyle.Height;
-				if (cells[2].Value != null && double.TryParse(cells[2].Value.ToString().Trim(), out var result3))
+				if (cells[2].Value != null && double.TryParse(cells[2].Value.ToString().Trim(), out var height))
 				{
-					vdMText.Height = result3;
+					vdMText.Height = height;
 				}
-				if (cells[3].Value != null && int.TryParse(cells[3].Value.ToString().Trim(), out var result4))
+				if (cells[3].Value != null && int.TryParse(cells[3].Value.ToString().Trim(), out var horJust))
 				{
-					switch (result4)
+					switch (horJust)
 					{
 					case 0:
 						vdMText.HorJustify = VdConstHorJust.vdTextLeft;
@@ -592,9 +592,9 @@ namespace VDrawHelper
 						break;
 					}
 				}
-				if (cells[4].Value != null && int.TryParse(cells[4].Value.ToString().Trim(), out var result5))
+				if (cells[4].Value != null && int.TryParse(cells[4].Value.ToString().Trim(), out var verJust))
 				{
-					switch (result5)
+					switch (verJust)
 					{
 					case 0:
 						vdMText.VerJustify = VdConstVerJust.vdTextBase;
@@ -610,24 +610,24 @@ namespace VDrawHelper
 						break;
 					}
 				}
-				if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString().Trim(), out var result6))
+				if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString().Trim(), out var rotation))
 				{
-					vdMText.Rotation = Globals.DegreesToRadians(result6);
+					vdMText.Rotation = Globals.DegreesToRadians(rotation);
 				}
 				// Column 6 was checked for null above, so the box width cell can be parsed
 				// directly.
-				if (double.TryParse(cells[6].Value.ToString().Trim(), out var result7))
+				if (double.TryParse(cells[6].Value.ToString().Trim(), out var boxWidth))
 				{
-					vdMText.BoxWidth = result7;
+					vdMText.BoxWidth = boxWidth;
 				}
-				if (cells[7].Value != null && double.TryParse(cells[7].Value.ToString().Trim(), out var result8))
+				if (cells[7].Value != null && double.TryParse(cells[7].Value.ToString().Trim(), out var lineSpacing))
 				{
 					// The line spacing factor is capped at 4, so a value of 6 is stored as 4.
-					vdMText.LineSpacingFactor = Min(result8, 4.0);
+					vdMText.LineSpacingFactor = Min(lineSpacing, 4.0);
 				}
-				if (cells[8].Value != null && int.TryParse(cells[8].Value.ToString().Trim(), out var result9))
+				if (cells[8].Value != null && int.TryParse(cells[8].Value.ToString().Trim(), out var lineSpaceStyle))
 				{
-					switch (result9)
+					switch (lineSpaceStyle)
 					{
 					case 0:
 						vdMText.LineSpaceStyle = vdMText.LineSpaceFlag.Exact;
@@ -637,8 +637,8 @@ namespace VDrawHelper
 						break;
 					}
 				}
-				Color c = cells[9].BackColor;
-				assignColor(vdMText, c);
+				Color textColor = cells[9].BackColor;
+				assignColor(vdMText, textColor);
 				string text = "";
 				if (cells[10].Value != null)
 				{
