@@ -675,49 +675,49 @@ namespace VDrawHelper
 				{
 					return;
 				}
-				List<string> list = cells[1].Value.ToString().Split(',').ToList();
-				List<gPoint> list2 = new List<gPoint>();
+				List<string> vertices = cells[1].Value.ToString().Split(',').ToList();
+				List<gPoint> points = new List<gPoint>();
 				int i;
 				// Coordinates come in x,y pairs, so the index steps by two; a trailing odd value
 				// is ignored, and a pair is skipped only when one of its two values fails to
 				// parse. For example "0,0,10,5,7" gives the points (0,0) and (10,5).
-				for (i = 0; i < list.Count - 1; i++, i++)
+				for (i = 0; i < vertices.Count - 1; i += 2)
 				{
-					if (double.TryParse(list[i], out var result) && double.TryParse(list[i + 1], out var result2))
+					if (double.TryParse(vertices[i], out var x) && double.TryParse(vertices[i + 1], out var y))
 					{
-						gPoint item = new gPoint(result, result2);
-						list2.Add(item);
+						gPoint item = new gPoint(x, y);
+						points.Add(item);
 					}
 				}
 				vdLeader vdLeader = new vdLeader();
 				vdLeader.SetUnRegisterDocument(_vdDoc);
 				vdLeader.setDocumentDefaults();
-				foreach (gPoint item in list2)
+				foreach (gPoint item in points)
 				{
 					vdLeader.VertexList.Add(item);
 				}
 				// Only columns 2, 3, 4 and 10 feed the shared figure properties; the remaining
 				// columns are leader-specific and are read below.
-				List<FarPoint.Win.Spread.Cell> cells2 = new List<FarPoint.Win.Spread.Cell>
+				List<FarPoint.Win.Spread.Cell> figureCells = new List<FarPoint.Win.Spread.Cell>
 				{
 					cells[2],
 					cells[3],
 					cells[4],
 					cells[10]
 				};
-				update_vdFigure(vdLeader, cells2);
+				update_vdFigure(vdLeader, figureCells);
 				if (vdLeader.ArrowBlock != null)
 				{
 					vdBlock arrowBlock = (vdBlock)vdLeader.ArrowBlock.Clone(_vdDoc);
 					vdLeader.ArrowBlock = arrowBlock;
 				}
-				if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString().Trim(), out var result3))
+				if (cells[5].Value != null && double.TryParse(cells[5].Value.ToString().Trim(), out var arrowSize))
 				{
-					vdLeader.ArrowSize = result3;
+					vdLeader.ArrowSize = arrowSize;
 				}
-				if (cells[6].Value != null && int.TryParse(cells[6].Value.ToString().Trim(), out var result4))
+				if (cells[6].Value != null && int.TryParse(cells[6].Value.ToString().Trim(), out var leaderType))
 				{
-					switch (result4)
+					switch (leaderType)
 					{
 					case 0:
 						vdLeader.LeaderType = vdLeader.DimLeaderType.Straight;
@@ -733,9 +733,9 @@ namespace VDrawHelper
 						break;
 					}
 				}
-				if (cells[7].Value != null && int.TryParse(cells[7].Value.ToString().Trim(), out result4))
+				if (cells[7].Value != null && int.TryParse(cells[7].Value.ToString().Trim(), out var textVerJust))
 				{
-					switch (result4)
+					switch (textVerJust)
 					{
 					case 0:
 						vdLeader.TextIsAbove = VdConstDimTextVerJust.vdDimTextVerCentered;
@@ -745,52 +745,52 @@ namespace VDrawHelper
 						break;
 					}
 				}
-				if (cells[8].Value != null && double.TryParse(cells[8].Value.ToString().Trim(), out var result5))
+				if (cells[8].Value != null && double.TryParse(cells[8].Value.ToString().Trim(), out var textOffset))
 				{
 					// The offset is stored as an absolute value, so -2 and 2 give the same gap.
-					vdLeader.TextOffset = Abs(result5);
+					vdLeader.TextOffset = Abs(textOffset);
 				}
-				FarPoint.Win.Spread.Cell cell = cells[0];
-				string s = cells[9].Value.ToString().Trim();
+				FarPoint.Win.Spread.Cell typeCell = cells[0];
+				string stTextRow = cells[9].Value.ToString().Trim();
 				vdMText vdMText = null;
-				if (int.TryParse(s, out var result6))
+				if (int.TryParse(stTextRow, out var textRow))
 				{
 					// Column 9 holds a one-based spreadsheet row number and the sheet index is
 					// zero-based, so row 5 becomes index 4.
-					result6--;
+					textRow--;
 					// The type name is read from the same column as this row's first cell, so the
 					// reference must point at a row whose type there is "MTEXT".
-					if (svDrawing.Cells[result6, cell.Column.Index].Value.ToString().Trim() == "MTEXT")
+					if (svDrawing.Cells[textRow, typeCell.Column.Index].Value.ToString().Trim() == "MTEXT")
 					{
 						vdEntities vdFigures = getEntities();
-						vdMText = getVdMText(vdFigures, "Object Row", result6);
+						vdMText = getVdMText(vdFigures, "Object Row", textRow);
 						if (vdMText == null)
 						{
 							// The referenced text row has not been drawn yet, so it is drawn now
 							// from the eleven cells right of the type column; the lookup below
 							// then finds the new figure.
-							List<FarPoint.Win.Spread.Cell> cells3 = FarPointHelper.SheetViewHelper.returnCells(svDrawing, result6, cell.Column.Index + 1, 11);
-							DrawMText(cells3);
+							List<FarPoint.Win.Spread.Cell> textCells = FarPointHelper.SheetViewHelper.returnCells(svDrawing, textRow, typeCell.Column.Index + 1, 11);
+							DrawMText(textCells);
 						}
-						vdMText = getVdMText(vdFigures, "Object Row", result6);
+						vdMText = getVdMText(vdFigures, "Object Row", textRow);
 					}
 				}
 				// vdMText is null here when column 9 is not a whole number, when the referenced
 				// row is not "MTEXT", or when no text can be found even after drawing it; the
 				// clone call then throws and the leader is dropped, with the exception going to
 				// the logger.
-				vdMText vdMText2 = vdMText.Clone(_vdDoc) as vdMText;
+				vdMText textCopy = vdMText.Clone(_vdDoc) as vdMText;
 				// The leader gets a copy of the text, so the standalone text drawn for that row is
 				// taken out of the entities to avoid showing it twice.
 				getEntities().RemoveItem(vdMText);
-				vdLeader.LeaderMText = vdMText2;
+				vdLeader.LeaderMText = textCopy;
 				updateRowTag(vdLeader, cells[0].Row.Index);
 				vdLeader.Update();
 				vdLeader.Invalidate();
 				AddFigure(vdLeader);
 				// The cloned text is added as its own figure alongside the leader, which keeps it
 				// in the drawing after the original was removed.
-				AddFigure(vdMText2);
+				AddFigure(textCopy);
 			}
 			catch (Exception ex)
 			{
