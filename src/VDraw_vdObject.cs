@@ -825,44 +825,44 @@ namespace VDrawHelper
 				double insertionX = returnList[6];
 				double insertionY = returnList[7];
 				List<string> list = returnStringList(cells, -1);
-				double num3 = 0.0;
-				if (list[8] != null && double.TryParse(list[8], out var result))
+				double offset = 0.0;
+				if (list[8] != null && double.TryParse(list[8], out var offsetValue))
 				{
-					num3 = result;
+					offset = offsetValue;
 				}
-				double num4 = 0.0;
-				if (list[9] != null && double.TryParse(list[9], out var result2))
+				double textOffset = 0.0;
+				if (list[9] != null && double.TryParse(list[9], out var textOffsetValue))
 				{
-					num4 = result2;
+					textOffset = textOffsetValue;
 				}
-				int num5 = 0;
-				if (list[10] != null && int.TryParse(list[10], out var result3))
+				int decimals = 0;
+				if (list[10] != null && int.TryParse(list[10], out var decimalsValue))
 				{
-					num5 = result3;
+					decimals = decimalsValue;
 				}
 				// The number format has as many optional decimals as column 10 asks for. For
 				// example 2 gives "{0:0.##}", so 3.5 prints as "3.5" and 3 as "3"; zero or a
 				// negative value gives "{0:0}".
-				string text = "{0:0";
-				if (num5 > 0)
+				string stFormat = "{0:0";
+				if (decimals > 0)
 				{
-					text += ".";
-					for (int i = 0; i < num5; i++)
+					stFormat += ".";
+					for (int i = 0; i < decimals; i++)
 					{
-						text += "#";
+						stFormat += "#";
 					}
 				}
-				text += "}";
+				stFormat += "}";
 				// Equal x values for the from and to points mark the dimension as measuring along
 				// the vertical direction, and this flag is passed on.
-				bool arg = Helper.epsilon.AreEqual(fromX, toX);
-				string text2 = list[11];
-				string text3 = list[12];
-				Color c = cells[14].BackColor;
+				bool isVertical = Helper.epsilon.AreEqual(fromX, toX);
+				string stTextHeight = list[11];
+				string stSpacing = list[12];
+				Color mTextColor = cells[14].BackColor;
 				// The colours are read in reverse order compared with the dimension rows: column
 				// 14 is passed first and column 13 second.
-				Color c2 = cells[13].BackColor;
-				DrawDimOrdinateEx(arg, fromX, fromY, toX, toY, num3, text, insertionX, insertionY, text2, text3, num4, c, c2, cells[0].Row.Index, startingX, startingY);
+				Color lineColor = cells[13].BackColor;
+				DrawDimOrdinateEx(isVertical, fromX, fromY, toX, toY, offset, stFormat, insertionX, insertionY, stTextHeight, stSpacing, textOffset, mTextColor, lineColor, cells[0].Row.Index, startingX, startingY);
 			}
 			catch (Exception ex)
 			{
