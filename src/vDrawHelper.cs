@@ -264,15 +264,15 @@ namespace VDrawHelper
                                 {
                                     case 0:
                                         {
-                                            short lpsVar;
-                                            if (!short.TryParse(value, out lpsVar))
+                                            short precision;
+                                            if (!short.TryParse(value, out precision))
                                             {
                                                 // Inside the switch, continue moves on to the next
                                                 // list entry, so a bad value simply keeps the
                                                 // default for that setting.
                                                 continue;
                                             }
-                                            dim.DecimalPrecision = lpsVar;
+                                            dim.DecimalPrecision = precision;
                                             break;
                                         }
                                     case 1:
@@ -284,12 +284,12 @@ namespace VDrawHelper
                                             {
                                                 continue;
                                             }
-                                            double lpdVal;
-                                            if (!double.TryParse(value, out lpdVal))
+                                            double textHeight;
+                                            if (!double.TryParse(value, out textHeight))
                                             {
                                                 continue;
                                             }
-                                            dim.TextHeight = lpdVal;
+                                            dim.TextHeight = textHeight;
                                             break;
                                         }
                                     case 2:
@@ -298,12 +298,12 @@ namespace VDrawHelper
                                             {
                                                 continue;
                                             }
-                                            double lpdVal;
-                                            if (!double.TryParse(value, out lpdVal))
+                                            double arrowSize;
+                                            if (!double.TryParse(value, out arrowSize))
                                             {
                                                 continue;
                                             }
-                                            dim.ArrowSize = lpdVal;
+                                            dim.ArrowSize = arrowSize;
                                             break;
                                         }
                                     case 3:
@@ -312,12 +312,12 @@ namespace VDrawHelper
                                             {
                                                 continue;
                                             }
-                                            double lpdVal;
-                                            if (!double.TryParse(value, out lpdVal))
+                                            double textDist;
+                                            if (!double.TryParse(value, out textDist))
                                             {
                                                 continue;
                                             }
-                                            dim.TextDist = lpdVal;
+                                            dim.TextDist = textDist;
                                             break;
                                         }
                                     case 4:
@@ -326,12 +326,12 @@ namespace VDrawHelper
                                             {
                                                 continue;
                                             }
-                                            double lpdVal;
-                                            if (!double.TryParse(value, out lpdVal))
+                                            double extLineDist1;
+                                            if (!double.TryParse(value, out extLineDist1))
                                             {
                                                 continue;
                                             }
-                                            dim.ExtLineDist1 = lpdVal;
+                                            dim.ExtLineDist1 = extLineDist1;
                                             break;
                                         }
                                     case 5:
@@ -341,29 +341,29 @@ namespace VDrawHelper
                                                 continue;
                                             }
 
-                                            double lpdVal;
-                                            if (!double.TryParse(value, out lpdVal))
+                                            double extLineDist2;
+                                            if (!double.TryParse(value, out extLineDist2))
                                             {
                                                 continue;
                                             }
-                                            dim.ExtLineDist2 = lpdVal;
+                                            dim.ExtLineDist2 = extLineDist2;
                                             break;
                                         }
                                     case 6:
                                         {
-                                            int lpsVar;
-                                            if (!int.TryParse(value, out lpsVar))
+                                            int verJust;
+                                            if (!int.TryParse(value, out verJust))
                                             {
                                                 continue;
                                             }
 
                                             // Only 0 and 1 are mapped. Other integers leave the
                                             // justification unchanged.
-                                            if (lpsVar == 0)
+                                            if (verJust == 0)
                                             {
                                                 dim.TextVerJust = VectorDraw.Professional.Constants.VdConstDimTextVerJust.Centered;
                                             }
-                                            else if (lpsVar == 1)
+                                            else if (verJust == 1)
                                             {
                                                 dim.TextVerJust = VectorDraw.Professional.Constants.VdConstDimTextVerJust.Above;
                                             }
@@ -371,17 +371,17 @@ namespace VDrawHelper
                                         }
                                     case 7:
                                         {
-                                            int lpsVar;
-                                            if (!int.TryParse(value, out lpsVar))
+                                            int horRotation;
+                                            if (!int.TryParse(value, out horRotation))
                                             {
                                                 continue;
                                             }
 
-                                            if (lpsVar == 0)
+                                            if (horRotation == 0)
                                             {
                                                 dim.TextHorRotation = VectorDraw.Professional.Constants.VdConstDimTextHorRot.Horizontal;
                                             }
-                                            else if (lpsVar == 1)
+                                            else if (horRotation == 1)
                                             {
                                                 dim.TextHorRotation = VectorDraw.Professional.Constants.VdConstDimTextHorRot.Aligned;
                                             }
@@ -389,21 +389,21 @@ namespace VDrawHelper
                                         }
                                     case 8:
                                         {
-                                            int lpsVar;
-                                            if (!int.TryParse(value, out lpsVar))
+                                            int textMovement;
+                                            if (!int.TryParse(value, out textMovement))
                                             {
                                                 continue;
                                             }
 
-                                            if (lpsVar == 0)
+                                            if (textMovement == 0)
                                             {
                                                 dim.TextMovement = VectorDraw.Professional.Constants.VdConstDimTextMovement.Nearbydimensionline;
                                             }
-                                            else if (lpsVar == 1)
+                                            else if (textMovement == 1)
                                             {
                                                 dim.TextMovement = VectorDraw.Professional.Constants.VdConstDimTextMovement.Nearestextlinewithoutleader;
                                             }
-                                            else if (lpsVar == 2)
+                                            else if (textMovement == 2)
                                             {
                                                 dim.TextMovement = VectorDraw.Professional.Constants.VdConstDimTextMovement.Nearestextlinewitholeader;
                                             }
@@ -411,19 +411,19 @@ namespace VDrawHelper
                                         }
                                     case 9:
                                         {
-                                            int lpsVar;
-                                            if (!int.TryParse(value, out lpsVar))
+                                            int hideExtLines;
+                                            if (!int.TryParse(value, out hideExtLines))
                                             {
                                                 continue;
                                             }
 
                                             // Note the inversion: 1 hides the extension lines and
                                             // 0 shows them. Other numbers change nothing.
-                                            if (lpsVar == 1)
+                                            if (hideExtLines == 1)
                                             {
                                                 dim.ExtLineVisible = false;
                                             }
-                                            else if (lpsVar == 0)
+                                            else if (hideExtLines == 0)
                                             {
                                                 dim.ExtLineVisible = true;
                                             }
