@@ -444,7 +444,7 @@ namespace VDrawHelper
                             // This is applied after the loop, so it always overrides any
                             // zero-suppression the defaults set, whatever the settings list
                             // contained.
-                            dim.DimZin = (VectorDraw.Geometry.LUnits.LZeroSuppression)8;
+                            dim.DimZin = VectorDraw.Geometry.LUnits.LZeroSuppression.SuppressTrailingZeros;
 
                             System.Drawing.Color textColor = cells[3].BackColor;
                             System.Drawing.Color dimColor = cells[4].BackColor;
@@ -974,7 +974,7 @@ namespace VDrawHelper
                 // Values are read in x,y pairs. A trailing unpaired value is ignored, and a pair
                 // where either value does not parse is dropped. For example, "0,0,10,0,10,5,7"
                 // gives the three points (0,0), (10,0) and (10,5).
-                for (int i = 0; i < vertices.Count - 1; i++, i++)
+                for (int i = 0; i < vertices.Count - 1; i += 2)
                 {
                     double x_;
                     double y_;
