@@ -122,8 +122,8 @@ namespace VDrawHelper
 						// original is set to null, so it is not also added to model space below.
 						// If the row text is not an integer or no insert matches, the dimension is
 						// drawn in model space.
-						vdDimension vdDimension2 = vdDimension.Clone(_vdDoc) as vdDimension;
-						vdInsert.Block.Entities.Add(vdDimension2);
+						vdDimension dimensionCopy = vdDimension.Clone(_vdDoc) as vdDimension;
+						vdInsert.Block.Entities.Add(dimensionCopy);
 						vdInsert.Update();
 						vdDimension = null;
 					}
@@ -238,8 +238,8 @@ namespace VDrawHelper
 					vdInsert vdInsert = getVdInsert(getEntities(), "Object Row", blockRow);
 					if (vdInsert != null)
 					{
-						vdDimension vdDimension2 = vdDimension.Clone(_vdDoc) as vdDimension;
-						vdInsert.Block.Entities.Add(vdDimension2);
+						vdDimension dimensionCopy = vdDimension.Clone(_vdDoc) as vdDimension;
+						vdInsert.Block.Entities.Add(dimensionCopy);
 						vdInsert.Update();
 						vdDimension = null;
 					}
