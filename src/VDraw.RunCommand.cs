@@ -506,22 +506,22 @@ namespace VDrawHelper
                     List<double> columnWidthList = new List<double>();
                     // svList must hold at least one sheet, because index 0 is read
                     // unconditionally.
-                    var svTmp = svList[0];
+                    var svFirst = svList[0];
                     float fTableWidth = 0;
                     // The first and last spreadsheet columns are skipped, and only columns 1
                     // through ColumnCount-2 become table columns.
-                    for (int col = 1; col <= svTmp.ColumnCount - 2; col++)
+                    for (int col = 1; col <= svFirst.ColumnCount - 2; col++)
                     {
-                        fTableWidth += svTmp.Columns[col].Width;
+                        fTableWidth += svFirst.Columns[col].Width;
                     }
 
-                    for (int col = 1; col <= svTmp.ColumnCount - 2; col++)
+                    for (int col = 1; col <= svFirst.ColumnCount - 2; col++)
                     {
                         // Each column gets its share of the placeholder width in proportion to its
                         // sheet width. Sheet widths 50, 100 and 50 on a 40-wide box give 10, 20
                         // and 10. If all the sheet widths are zero, this float division yields NaN
                         // widths.
-                        var columnWidth = dTableWidth * (svTmp.Columns[col].Width / fTableWidth);
+                        var columnWidth = dTableWidth * (svFirst.Columns[col].Width / fTableWidth);
                         columnWidthList.Add(columnWidth);
                     }
 
