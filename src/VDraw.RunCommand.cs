@@ -476,7 +476,7 @@ namespace VDrawHelper
         public bool CheckBlockName(string stBlkName)
         {
             // This returns true when a block with this name already exists in the document.
-            return _vdDoc.Blocks.FindName(stBlkName) == null ? false : true;
+            return _vdDoc.Blocks.FindName(stBlkName) != null;
         }
 
         public Box CreateOutlineSpecTable(string stBlockName, string stTag
@@ -763,7 +763,7 @@ namespace VDrawHelper
             vfControl.SetLayoutStyle(vdFramedControl.LayoutStyle.Menu, false);
             vfControl.SetLayoutStyle(vdFramedControl.LayoutStyle.ToolBar, false);
         }
-        public static VectorDraw.Professional.Control.VectorDrawBaseControl getDefaultVDControl()
+        public static VectorDrawBaseControl getDefaultVDControl()
         {
             VectorDrawBaseControl drawControl = new VectorDrawBaseControl();
             getDefaultVDControl(drawControl);
