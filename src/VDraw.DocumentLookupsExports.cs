@@ -231,9 +231,9 @@ namespace VDrawHelper
                 // Search inner insert recursively and return found value
                 if (vdFig is vdInsert)
                 {
-                    vdFigure vdFig1 = VDraw.GetVdFigureBlock((vdFig as vdInsert).Block, TagValue);
-                    if (vdFig1 != null)
-                        return vdFig1;
+                    vdFigure nestedFig = VDraw.GetVdFigureBlock((vdFig as vdInsert).Block, TagValue);
+                    if (nestedFig != null)
+                        return nestedFig;
                 }
 
                 vdXProperty vdxPropTag = vdFig.XProperties.FindName("TAG");
@@ -261,9 +261,9 @@ namespace VDrawHelper
                 // Search inner insert recursively and return found value
                 if (vdFig is vdInsert)
                 {
-                    List<vdFigure> lstvdFigure1 = VDraw.GetVdFigureListBlock((vdFig as vdInsert).Block, TagValue);
-                    if (lstvdFigure1.Count > 0)
-                        lstvdFigure.AddRange(lstvdFigure1);
+                    List<vdFigure> lstNestedFigure = VDraw.GetVdFigureListBlock((vdFig as vdInsert).Block, TagValue);
+                    if (lstNestedFigure.Count > 0)
+                        lstvdFigure.AddRange(lstNestedFigure);
                 }
 
                 vdXProperty vdxPropTag = vdFig.XProperties.FindName("TAG");
@@ -291,15 +291,15 @@ namespace VDrawHelper
                 vdFigure vdFig = vdEntities[i];
                 if (vdFig is vdInsert)
                 {
-                    vdBlock _blk1 = (vdFig as vdInsert).Block;
-                    if (_blk1.Name == blkName)
+                    vdBlock insBlock = (vdFig as vdInsert).Block;
+                    if (insBlock.Name == blkName)
                     {
                         return vdFig;
                     }
                     // Search inner insert recursively and return found value
-                    vdFigure vdFig1 = VDraw.getVdFigureBlock1(_blk1, blkName);
-                    if (vdFig1 != null)
-                        return vdFig1;
+                    vdFigure nestedFig = VDraw.getVdFigureBlock1(insBlock, blkName);
+                    if (nestedFig != null)
+                        return nestedFig;
                 }
             }
             return null;
@@ -340,12 +340,12 @@ namespace VDrawHelper
                 {
                     // Exploded figures are appended at the end, so a nested insert among them is
                     // reached later in this same loop and exploded as well.
-                    vdEntities NewEntities = vdFig.Explode(); // explode entities
-                    if (NewEntities != null)
+                    vdEntities newEntities = vdFig.Explode(); // explode entities
+                    if (newEntities != null)
                     {
                         vdDoc.ActionLayout.Entities.RemoveAt(i);
-                        for (int j = 0; j < NewEntities.Count; j++)
-                            vdDoc.ActionLayout.Entities.AddItem(NewEntities[j]);
+                        for (int j = 0; j < newEntities.Count; j++)
+                            vdDoc.ActionLayout.Entities.AddItem(newEntities[j]);
                         // RemoveAt shifts the next figure into index i; stepping back makes the
                         // loop revisit that index.
                         i--;
@@ -385,17 +385,17 @@ namespace VDrawHelper
         private static bool Save(string filePath, string tempFolder, vdDocument vdDoc, List<string> layers, bool explode)
         {
             string stExt = Path.GetExtension(filePath);
-            string stTempPath = null;
+            string stTempFileName = null;
             // The temporary copy always gets a .vdml extension; for "plan.dwg" the copy is
             // "plan.vdml" inside the temporary folder.
             if (stExt != ".vdml")
             {
-                stTempPath = Path.GetFileNameWithoutExtension(filePath);
-                stTempPath += ".vdml";
+                stTempFileName = Path.GetFileNameWithoutExtension(filePath);
+                stTempFileName += ".vdml";
             }
             else
             {
-                stTempPath = Path.GetFileName(filePath);
+                stTempFileName = Path.GetFileName(filePath);
             }
 
             // With no folder given, a new folder is made under the system temp path with a
@@ -409,7 +409,7 @@ namespace VDrawHelper
                     Directory.CreateDirectory(tempFolder);
             }
 
-            string stTempFilePath = Path.Combine(tempFolder, stTempPath);
+            string stTempFilePath = Path.Combine(tempFolder, stTempFileName);
 
             // If this first save fails, nothing is reopened and false is returned after the folder
             // is removed.
@@ -417,11 +417,11 @@ namespace VDrawHelper
 
             if (isSaved)
             {
-                VDComp VDComp = new VDComp();
+                VDComp vdComp = new VDComp();
 
-                VDComp.OpenVDML(stTempFilePath);
+                vdComp.OpenVDML(stTempFilePath);
 
-                vdDocument vdThisDoc = VDComp.vdDoc;
+                vdDocument vdThisDoc = vdComp.vdDoc;
 
                 if (explode)
                 {
@@ -490,15 +490,15 @@ namespace VDrawHelper
         /// <summary>
         /// Walks backwards so RemoveAt does not shift the indexes still to be visited.
         /// </summary>
-        private static void Save(List<string> layers, vdEntities VdEntities)
+        private static void Save(List<string> layers, vdEntities entities)
         {
             if (layers != null)
             {
                 if (layers.Count > 0)
                 {
-                    for (int i = VdEntities.Count - 1; i >= 0; i--)
+                    for (int i = entities.Count - 1; i >= 0; i--)
                     {
-                        vdFigure vdFig = VdEntities[i];
+                        vdFigure vdFig = entities[i];
                         string stLayerName = vdFig.Layer.Name;
                         if (layers.Contains(stLayerName))
                         {
@@ -516,7 +516,7 @@ namespace VDrawHelper
                         }
                         else
                         {
-                            VdEntities.RemoveAt(i);
+                            entities.RemoveAt(i);
                         }
                     }
                 }
@@ -909,9 +909,9 @@ namespace VDrawHelper
                 {
                     // The three cells right of the action are handed on; ExecuteDrawingScript does
                     // nothing unless exactly three come back.
-                    List<Cell> pts = SheetViewHelper.returnCells(svDrawing, rowIdx, ptActionColIdx + 1, 3);
-                    string lstDrawing = stAction.Replace("DRAW_", "").ToLower();
-                    VDraw.ExecuteDrawingScript(vdraw, svDrawing, dicTagCell, lstDrawing, pts);
+                    List<Cell> lstCell = SheetViewHelper.returnCells(svDrawing, rowIdx, ptActionColIdx + 1, 3);
+                    string stDrawTitle = stAction.Replace("DRAW_", "").ToLower();
+                    VDraw.ExecuteDrawingScript(vdraw, svDrawing, dicTagCell, stDrawTitle, lstCell);
                 }
                 else 
                     vdraw.RunCommand(ptcAction, svDrawing);
