@@ -430,7 +430,7 @@ namespace VDrawHelper
 
                 // Layer pruning runs after explode, so figures freed from inserts are kept or
                 // dropped by their own layer.
-                VDraw.Save(vdThisDoc, layers);
+                VDraw.KeepOnlyLayers(vdThisDoc, layers);
                 
                 // Purge after pruning drops blocks, layers and styles no longer referenced by the
                 // removed figures.
@@ -474,7 +474,7 @@ namespace VDrawHelper
         /// The first listed layer becomes active before pruning, so the pruned document always has
         /// one of the kept layers active.
         /// </summary>
-        private static void Save(vdDocument vdDoc, List<string> layers)
+        private static void KeepOnlyLayers(vdDocument vdDoc, List<string> layers)
         {
             if (layers != null)
             {
@@ -482,7 +482,7 @@ namespace VDrawHelper
                 {
                     VDraw.SetActiveLayer(vdDoc, layers[0]);
                     vdEntities vdEntities = vdDoc.ActionLayout.Entities;
-                    VDraw.Save(layers, vdEntities);
+                    VDraw.KeepOnlyLayers(layers, vdEntities);
                 }
             }
         }
@@ -490,7 +490,7 @@ namespace VDrawHelper
         /// <summary>
         /// Walks backwards so RemoveAt does not shift the indexes still to be visited.
         /// </summary>
-        private static void Save(List<string> layers, vdEntities entities)
+        private static void KeepOnlyLayers(List<string> layers, vdEntities entities)
         {
             if (layers != null)
             {
@@ -510,7 +510,7 @@ namespace VDrawHelper
                             {
                                 vdInsert vdInsert = (vdFig as vdInsert);
                                 vdEntities blkEntities = vdInsert.Block.Entities;
-                                VDraw.Save(layers, blkEntities);
+                                VDraw.KeepOnlyLayers(layers, blkEntities);
                                 vdInsert.Update();
                             }
                         }
