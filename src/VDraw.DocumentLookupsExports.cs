@@ -508,7 +508,7 @@ namespace VDrawHelper
                             // insert's cached geometry afterwards.
                             if (vdFig is vdInsert)
                             {
-                                vdInsert vdInsert = (vdFig as vdInsert);
+                                vdInsert vdInsert = vdFig as vdInsert;
                                 vdEntities blkEntities = vdInsert.Block.Entities;
                                 VDraw.KeepOnlyLayers(layers, blkEntities);
                                 vdInsert.Update();
