@@ -84,13 +84,13 @@ namespace VDrawHelper
                         {
                             // The entry is extracted to a temporary file, loaded, then deleted.
                             // The block must be created before the delete.
-                            string tempVdmlDir = Helper.ZipHelper.ExtractFile(_stZipFilePath, stBlockPathInDB, _passCode, null);
+                            string tempVdmlPath = Helper.ZipHelper.ExtractFile(_stZipFilePath, stBlockPathInDB, _passCode, null);
 
-                            block = CreateBlockFromFile(tempVdmlDir, stInsertName);
+                            block = CreateBlockFromFile(tempVdmlPath, stInsertName);
 
-                            if (File.Exists(tempVdmlDir))
+                            if (File.Exists(tempVdmlPath))
                             {
-                                File.Delete(tempVdmlDir);
+                                File.Delete(tempVdmlPath);
                             }
                         }
                     }
@@ -210,7 +210,7 @@ namespace VDrawHelper
             }
 
             vdBlock orgBlock = _currentBlock;
-            Cell rowCell = cells[0];
+            Cell commandCell = cells[0];
             vdBlock block = CreateBlock(cells[3]);
             if (block != null)
             {
@@ -222,10 +222,9 @@ namespace VDrawHelper
                 {
                     // The row numbers are 1-based, so the start is shifted down by one. For
                     // example, rows 3 to 5 run indices 2, 3 and 4 in the command cell's column.
-                    for (int i = startRow - 1; i < endRow; i++)
+                    for (int row = startRow - 1; row < endRow; row++)
                     {
-                        int row = i;
-                        Cell cell = _svDrawing.Cells[row, rowCell.Column.Index];
+                        Cell cell = _svDrawing.Cells[row, commandCell.Column.Index];
                         // Commands run here are added into the new block, because CreateBlock made
                         // it current.
                         this.RunCommand(cell, _svDrawing);
@@ -522,13 +521,13 @@ namespace VDrawHelper
 
             if (isRec)
             {
-                vdRect recA = new vdRect();
-                recA.SetUnRegisterDocument(_vdDoc);
-                recA.setDocumentDefaults();
-                recA.InsertionPoint = insertPt;
-                recA.Width = width;
-                recA.Height = height;
-                AddFigure(recA);
+                vdRect rect = new vdRect();
+                rect.SetUnRegisterDocument(_vdDoc);
+                rect.setDocumentDefaults();
+                rect.InsertionPoint = insertPt;
+                rect.Width = width;
+                rect.Height = height;
+                AddFigure(rect);
             }
             else
             {
@@ -785,17 +784,17 @@ namespace VDrawHelper
                     }
                 }
 
-                Point pt1 = tagPtDic["draw_start_layer"];
-                Point pt2 = tagPtDic["draw_end_layer"];
+                Point startLayer = tagPtDic["draw_start_layer"];
+                Point endLayer = tagPtDic["draw_end_layer"];
 
                 // Checked layer rows lie strictly between the start and end layer tags. The
                 // command for each is two columns right of the start tag.
-                List<int> idxList = SheetViewHelper.GetCheckBoxValues(svDrawSetting, pt1.X + 1, pt2.X - 1);
+                List<int> checkedRows = SheetViewHelper.GetCheckBoxValues(svDrawSetting, startLayer.X + 1, endLayer.X - 1);
 
-                for (int i = 0; i < idxList.Count; i++)
+                for (int i = 0; i < checkedRows.Count; i++)
                 {
-                    int idx = idxList[i];
-                    Cell cell = svDrawSetting.Cells[idx, pt1.Y + 2];
+                    int row = checkedRows[i];
+                    Cell cell = svDrawSetting.Cells[row, startLayer.Y + 2];
                     RunCommand(cell, svDrawSetting);
                 }
             }
