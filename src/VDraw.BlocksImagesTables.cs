@@ -126,16 +126,16 @@ namespace VDrawHelper
                     {
                         // The extent cells are cleared first, so a row whose insert fails shows no
                         // stale numbers.
-                        FarPointHelper.SheetViewHelper.ClearValue(cells[5]);
-                        FarPointHelper.SheetViewHelper.ClearValue(cells[6]);
+                        SheetViewHelper.ClearValue(cells[5]);
+                        SheetViewHelper.ClearValue(cells[6]);
 
-                        FarPointHelper.SheetViewHelper.ClearValue(cells[7]);
-                        FarPointHelper.SheetViewHelper.ClearValue(cells[8]);
+                        SheetViewHelper.ClearValue(cells[7]);
+                        SheetViewHelper.ClearValue(cells[8]);
                     }
                     else
                     {
-                        FarPointHelper.SheetViewHelper.ClearValue(cells[5]);
-                        FarPointHelper.SheetViewHelper.ClearValue(cells[6]);
+                        SheetViewHelper.ClearValue(cells[5]);
+                        SheetViewHelper.ClearValue(cells[6]);
                     }
 
                     if (!isFile)
@@ -434,7 +434,7 @@ namespace VDrawHelper
             {
                 for (int i = 2; i < cells.Count; i++)
                 {
-                    FarPointHelper.SheetViewHelper.ClearValue(cells[i]);
+                    SheetViewHelper.ClearValue(cells[i]);
                 }
 
                 if (cells.Count != 6)
@@ -761,24 +761,24 @@ namespace VDrawHelper
                     "draw_end_layer"
                 };
 
-                Dictionary<string, Point> tagPtDic = FarPointHelper.SheetViewHelper.FindCellTagPoint(svDrawSetting, findTagList);
+                Dictionary<string, Point> tagPtDic = SheetViewHelper.FindCellTagPoint(svDrawSetting, findTagList);
 
                 Point startInfo = tagPtDic["draw_start_info"];
                 Point endInfo = tagPtDic["draw_end_info"];
                 // Tagged info cells are searched only between the start and end info rows,
                 // excluding the start row. Their values are cleared before the new info is
                 // written, so keys missing from the dictionary end up blank.
-                Dictionary<string, Point> cellTagDic = FarPointHelper.SheetViewHelper.FindTagDic(
+                Dictionary<string, Point> cellTagDic = SheetViewHelper.FindTagDic(
                     svDrawSetting, startInfo.X + 1, endInfo.X, 0, -1);
 
-                FarPointHelper.SheetViewHelper.ClearValue(svDrawSetting, cellTagDic.Values.ToList());
+                SheetViewHelper.ClearValue(svDrawSetting, cellTagDic.Values.ToList());
 
                 foreach (string stKey in drawingInfoDic.Keys)
                 {
                     if (cellTagDic.ContainsKey(stKey))
                     {
                         Point point = cellTagDic[stKey];
-                        FarPointHelper.SheetViewHelper.ValueAssignment(
+                        SheetViewHelper.ValueAssignment(
                             svDrawSetting.Cells[point.X, point.Y],
                             drawingInfoDic[stKey]);
                     }
