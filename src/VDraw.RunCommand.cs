@@ -588,8 +588,8 @@ namespace VDrawHelper
                         for (int i = 0; i < svList.Count; i++)
                         {
                             var sv = svList[i];
-                            gPoint ptInsert0 = new gPoint(dLeft, dTop);
-                            drawOutlineSpecTable(sv, ptInsert0, columnWidthList, rowHeight, 3, 1
+                            gPoint ptSheetTopLeft = new gPoint(dLeft, dTop);
+                            drawOutlineSpecTable(sv, ptSheetTopLeft, columnWidthList, rowHeight, 3, 1
                                    , sv.RowCount - 2, sv.ColumnCount - 2);
 
                             // Each sheet is stacked below the previous one. It moves down 2.5 row
@@ -696,8 +696,8 @@ namespace VDrawHelper
                             }
                         }
 
-                        gPoint ptInsert0 = new gPoint(dLeft, dTop);
-                        drawOutlineSpecTable(sv, ptInsert0, columnWidthList, rowHeight, 3, 1
+                        gPoint ptSheetTopLeft = new gPoint(dLeft, dTop);
+                        drawOutlineSpecTable(sv, ptSheetTopLeft, columnWidthList, rowHeight, 3, 1
                                , sv.RowCount - 2, sv.ColumnCount - 2);
 
                         // Steps 2.5 row heights per body row, as the rows are drawn, and adds no
