@@ -421,46 +421,46 @@ namespace VDrawHelper
 
                 vdComp.OpenVDML(stTempFilePath);
 
-                vdDocument vdThisDoc = vdComp.vdDoc;
+                vdDocument vdCopyDoc = vdComp.vdDoc;
 
                 if (explode)
                 {
-                    VDraw.ExplodeDrawing(vdThisDoc);
+                    VDraw.ExplodeDrawing(vdCopyDoc);
                 }
 
                 // Layer pruning runs after explode, so figures freed from inserts are kept or
                 // dropped by their own layer.
-                VDraw.KeepOnlyLayers(vdThisDoc, layers);
+                VDraw.KeepOnlyLayers(vdCopyDoc, layers);
                 
                 // Purge after pruning drops blocks, layers and styles no longer referenced by the
                 // removed figures.
-                vdThisDoc.Purge();
+                vdCopyDoc.Purge();
                 
                 // Both .dxf and .dwg go through the same converter; it picks the format from the
                 // file name extension.
                 if (stExt == ".dxf" || stExt == ".dwg")
                 {
-                    isSaved = vdxFcnv.ConversionUtilities.SaveDwg(vdThisDoc, filePath);
+                    isSaved = vdxFcnv.ConversionUtilities.SaveDwg(vdCopyDoc, filePath);
                 }
                 else if (stExt == ".pdf")
                 {
-                    isSaved = vdThisDoc.SaveAs(filePath, null);
+                    isSaved = vdCopyDoc.SaveAs(filePath, null);
                 }
                 else if (stExt == ".vds")
                 {
                     // 1024 is passed here while the two-argument SaveVDS overload passes 0, so
                     // scripts from the two paths can differ.
-                    isSaved = vdThisDoc.ExportScript(filePath, default(vdDocument.ExportScriptFlags), 6, null, 1024, null);
+                    isSaved = vdCopyDoc.ExportScript(filePath, default(vdDocument.ExportScriptFlags), 6, null, 1024, null);
                 }
                 else
                 {
-                    isSaved = vdThisDoc.SaveAs(filePath);
+                    isSaved = vdCopyDoc.SaveAs(filePath);
                 }
                 
                 if (File.Exists(stTempFilePath))
                     File.Delete(stTempFilePath);
                 
-                vdThisDoc.Dispose();
+                vdCopyDoc.Dispose();
             }
 
             // The whole temporary folder is deleted recursively even when a caller passed its own
