@@ -784,17 +784,17 @@ namespace VDrawHelper
                     }
                 }
 
-                Point startLayer = tagPtDic["draw_start_layer"];
-                Point endLayer = tagPtDic["draw_end_layer"];
+                Point ptStartLayer = tagPtDic["draw_start_layer"];
+                Point ptEndLayer = tagPtDic["draw_end_layer"];
 
                 // Checked layer rows lie strictly between the start and end layer tags. The
                 // command for each is two columns right of the start tag.
-                List<int> checkedRows = SheetViewHelper.GetCheckBoxValues(svDrawSetting, startLayer.X + 1, endLayer.X - 1);
+                List<int> checkedRows = SheetViewHelper.GetCheckBoxValues(svDrawSetting, ptStartLayer.X + 1, ptEndLayer.X - 1);
 
                 for (int i = 0; i < checkedRows.Count; i++)
                 {
                     int row = checkedRows[i];
-                    Cell cell = svDrawSetting.Cells[row, startLayer.Y + 2];
+                    Cell cell = svDrawSetting.Cells[row, ptStartLayer.Y + 2];
                     RunCommand(cell, svDrawSetting);
                 }
             }

@@ -675,15 +675,15 @@ namespace VDrawHelper
 				{
 					return;
 				}
-				List<string> vertices = cells[1].Value.ToString().Split(',').ToList();
+				List<string> coordinates = cells[1].Value.ToString().Split(',').ToList();
 				List<gPoint> points = new List<gPoint>();
 				int i;
 				// Coordinates come in x,y pairs, so the index steps by two; a trailing odd value
 				// is ignored, and a pair is skipped only when one of its two values fails to
 				// parse. For example "0,0,10,5,7" gives the points (0,0) and (10,5).
-				for (i = 0; i < vertices.Count - 1; i += 2)
+				for (i = 0; i < coordinates.Count - 1; i += 2)
 				{
-					if (double.TryParse(vertices[i], out var x) && double.TryParse(vertices[i + 1], out var y))
+					if (double.TryParse(coordinates[i], out var x) && double.TryParse(coordinates[i + 1], out var y))
 					{
 						gPoint item = new gPoint(x, y);
 						points.Add(item);
