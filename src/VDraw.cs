@@ -134,11 +134,11 @@ namespace VDrawHelper
                 // list breaks the chain.
                 List<vdFigure> figures = new List<vdFigure>() { l1, ar1, l2, ar2, l3 };
                 // GetRange(7, 4) relies on the count check above; it takes cells 7 to 10.
-                List<Cell> leftCells = cells.GetRange(7, 4);
+                List<Cell> styleCells = cells.GetRange(7, 4);
 
                 // The argument order is rotation, X and then Y, matching the later parameters
                 // of convertToPLine. This differs from the order the cells are read in.
-                this.convertToPLine(figures, rotation, locX, locY, leftCells);
+                this.convertToPLine(figures, rotation, locX, locY, styleCells);
             }
             catch (Exception exception)
             {
@@ -379,9 +379,9 @@ namespace VDrawHelper
                                                                 l7, ar5, l8, ar6, l9, l10, l11, ar7, l12, ar8};
                 // The pass-through cells are picked individually here. This is equivalent to
                 // GetRange(11, 4).
-                List<Cell> leftCells = new List<Cell> { cells[11], cells[12], cells[13], cells[14] };
+                List<Cell> styleCells = new List<Cell> { cells[11], cells[12], cells[13], cells[14] };
 
-                this.convertToPLine(figures, rotation, locX, locY, leftCells);
+                this.convertToPLine(figures, rotation, locX, locY, styleCells);
             }
             catch (Exception exception)
             {
@@ -525,9 +525,9 @@ namespace VDrawHelper
                 List<vdFigure> figures = new List<vdFigure>() { l1, ar1, l2, ar2, l3, ar3, l4, ar4, l5 };
                 // Cells 10 to 13 are passed as the right-side cells. The count check guarantees
                 // they exist.
-                List<Cell> rightCells = cells.GetRange(10, 4);
+                List<Cell> styleCells = cells.GetRange(10, 4);
 
-                this.convertToPLine(figures, rotation, locX, locY, rightCells);
+                this.convertToPLine(figures, rotation, locX, locY, styleCells);
             }
             catch (Exception exception)
             {

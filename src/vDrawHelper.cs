@@ -1024,14 +1024,14 @@ namespace VDrawHelper
                 #endregion
 
                 #region layout
-                string radius = cells[0].Value.ToString().Trim();
+                string width = cells[0].Value.ToString().Trim();
                 string length = cells[1].Value.ToString().Trim();
                 #endregion
 
                 #region convert to values
-                #region convert radius
-                double radius_ = 0;
-                double.TryParse(radius, out radius_);
+                #region convert width
+                double width_ = 0;
+                double.TryParse(width, out width_);
                 #endregion
                 #region convert length
                 double length_ = 0;
@@ -1065,7 +1065,7 @@ namespace VDrawHelper
                 topArc.SetUnRegisterDocument(_vdDoc);
                 topArc.setDocumentDefaults();
                 topArc.Center = toppos;
-                topArc.Radius = 0.5 * radius_;
+                topArc.Radius = 0.5 * width_;
                 topArc.StartAngle = VectorDraw.Geometry.Globals.DegreesToRadians(0);
                 topArc.EndAngle = VectorDraw.Geometry.Globals.DegreesToRadians(180);
 
@@ -1074,20 +1074,20 @@ namespace VDrawHelper
                 botArc.SetUnRegisterDocument(_vdDoc);
                 botArc.setDocumentDefaults();
                 botArc.Center = botpos;
-                botArc.Radius = 0.5 * radius_;
+                botArc.Radius = 0.5 * width_;
                 // This end arc runs from 180 to 0 degrees, which is counter-clockwise through 270,
                 // so it is the lower half circle.
                 botArc.StartAngle = VectorDraw.Geometry.Globals.DegreesToRadians(180);
                 botArc.EndAngle = VectorDraw.Geometry.Globals.DegreesToRadians(0);
 
-                VectorDraw.Geometry.gPoint StartPt = new VectorDraw.Geometry.gPoint(pos_x - 0.5 * radius_, pos_y - 0.5 * length_);
-                VectorDraw.Geometry.gPoint endPt = new VectorDraw.Geometry.gPoint(pos_x - 0.5 * radius_, pos_y + 0.5 * length_);
+                VectorDraw.Geometry.gPoint StartPt = new VectorDraw.Geometry.gPoint(pos_x - 0.5 * width_, pos_y - 0.5 * length_);
+                VectorDraw.Geometry.gPoint endPt = new VectorDraw.Geometry.gPoint(pos_x - 0.5 * width_, pos_y + 0.5 * length_);
                 VectorDraw.Professional.vdFigures.vdLine Leftline = new VectorDraw.Professional.vdFigures.vdLine(StartPt, endPt);
                 Leftline.SetUnRegisterDocument(_vdDoc);
                 Leftline.setDocumentDefaults();
 
-                VectorDraw.Geometry.gPoint a_StartPt = new VectorDraw.Geometry.gPoint(pos_x + 0.5 * radius_, pos_y - 0.5 * length_);
-                VectorDraw.Geometry.gPoint a_endPt = new VectorDraw.Geometry.gPoint(pos_x + 0.5 * radius_, pos_y + 0.5 * length_);
+                VectorDraw.Geometry.gPoint a_StartPt = new VectorDraw.Geometry.gPoint(pos_x + 0.5 * width_, pos_y - 0.5 * length_);
+                VectorDraw.Geometry.gPoint a_endPt = new VectorDraw.Geometry.gPoint(pos_x + 0.5 * width_, pos_y + 0.5 * length_);
                 VectorDraw.Professional.vdFigures.vdLine Rightline = new VectorDraw.Professional.vdFigures.vdLine(a_StartPt, a_endPt);
                 Rightline.SetUnRegisterDocument(_vdDoc);
                 Rightline.setDocumentDefaults();
@@ -1118,14 +1118,14 @@ namespace VDrawHelper
                     // Each cross line reaches 3.5 beyond the outline. With width 10 and length 20,
                     // the horizontal line runs from x=-8.5 to 8.5 and the vertical line from
                     // y=-18.5 to 18.5.
-                    VectorDraw.Geometry.gPoint hor1pos = new VectorDraw.Geometry.gPoint(pos_x - 0.5 * radius_ - 3.5, pos_y);
-                    VectorDraw.Geometry.gPoint hor2pos = new VectorDraw.Geometry.gPoint(pos_x + 0.5 * radius_ + 3.5, pos_y);
+                    VectorDraw.Geometry.gPoint hor1pos = new VectorDraw.Geometry.gPoint(pos_x - 0.5 * width_ - 3.5, pos_y);
+                    VectorDraw.Geometry.gPoint hor2pos = new VectorDraw.Geometry.gPoint(pos_x + 0.5 * width_ + 3.5, pos_y);
                     VectorDraw.Professional.vdFigures.vdLine hor = new VectorDraw.Professional.vdFigures.vdLine(hor1pos, hor2pos);
                     hor.SetUnRegisterDocument(_vdDoc);
                     hor.setDocumentDefaults();
 
-                    VectorDraw.Geometry.gPoint ver1pos = new VectorDraw.Geometry.gPoint(pos_x, pos_y - 0.5 * length_ - 0.5 * radius_ - 3.5);
-                    VectorDraw.Geometry.gPoint ver2pos = new VectorDraw.Geometry.gPoint(pos_x, pos_y + 0.5 * length_ + 0.5 * radius_ + 3.5);
+                    VectorDraw.Geometry.gPoint ver1pos = new VectorDraw.Geometry.gPoint(pos_x, pos_y - 0.5 * length_ - 0.5 * width_ - 3.5);
+                    VectorDraw.Geometry.gPoint ver2pos = new VectorDraw.Geometry.gPoint(pos_x, pos_y + 0.5 * length_ + 0.5 * width_ + 3.5);
                     VectorDraw.Professional.vdFigures.vdLine ver = new VectorDraw.Professional.vdFigures.vdLine(ver1pos, ver2pos);
                     ver.SetUnRegisterDocument(_vdDoc);
                     ver.setDocumentDefaults();
@@ -1139,10 +1139,10 @@ namespace VDrawHelper
                     // they stay centred on it.
                     assignLocationRotation(crosslines, angle, pos_x_, pos_y_);
 
-                    string cellColorType = null;
+                    string lineStyle = null;
                     if (cellvalues[1].Value != null)
                     {
-                        cellColorType = cellvalues[1].Value.ToString();
+                        lineStyle = cellvalues[1].Value.ToString();
                     }
                     // The second setting cell is overwritten with "4" only while the cross lines
                     // are assigned. Its previous value is saved first and restored right after, so
@@ -1153,7 +1153,7 @@ namespace VDrawHelper
                     {
                         assignFigure(crossline, cellvalues);
                     }
-                    cellvalues[1].Value = cellColorType;
+                    cellvalues[1].Value = lineStyle;
                 }
             }
             catch (Exception ex)
