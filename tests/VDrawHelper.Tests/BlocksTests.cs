@@ -11,7 +11,7 @@ using Xunit;
 
 namespace VDrawHelper.Tests
 {
-    /// <summary>Blocks, images, repeats, extents, outline tables and the lookups (jobs 7, 8, 10, 14, 15, 16).</summary>
+    /// <summary>Blocks, images, repeats, extents, outline tables and the lookups.</summary>
     public class BlocksTests
     {
         #region helpers

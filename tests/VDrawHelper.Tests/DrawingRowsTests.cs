@@ -12,7 +12,7 @@ using Xunit;
 namespace VDrawHelper.Tests
 {
     /// <summary>
-    /// Jobs 1-6 of the sheet rows (styles, basic figures, profiles, text, dimensions, hatch) run
+    /// The sheet rows (styles, basic figures, profiles, text, dimensions, hatch) run
     /// through VDraw.RunCommand as a host does, then the rules those rows rest on.
     /// </summary>
     public class DrawingRowsTests

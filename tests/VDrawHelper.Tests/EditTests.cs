@@ -9,7 +9,7 @@ using static VDrawHelper.Tests.BlocksTests;
 
 namespace VDrawHelper.Tests
 {
-    /// <summary>Editing inserts by row and tag (job 9).</summary>
+    /// <summary>Editing inserts by row and tag.</summary>
     public class EditTests
     {
         /// <summary>
